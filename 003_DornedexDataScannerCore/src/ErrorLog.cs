@@ -11,12 +11,12 @@ namespace Dornedex.DataScanner.Core
 	/// </summary>
 	public class ErrorLog
 	{
-		private Configuration.Configuration config;
+		private Dornedex.DataScanner.Configuration.Configuration config;
 
 		/// <summary>
 		/// Initializes instance of ErrorLog class.
 		/// </summary>
-		public ErrorLog(Configuration.Configuration config)
+		public ErrorLog(Dornedex.DataScanner.Configuration.Configuration config)
 		{
 			this.config = config;
 		}

@@ -1,5 +1,5 @@
 using System;
-using Dornedex.Core.Type.Paper;
+using static Dornedex.Core.Type.Paper;
 using Dornedex.DataScanner.Configuration;
 using Dornedex.DataScanner.Core;
 using Leadtools;

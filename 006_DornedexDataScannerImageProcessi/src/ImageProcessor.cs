@@ -248,7 +248,7 @@ namespace Dornedex.DataScanner.ImageProcessing
 			string[] answer = new string[n.Length];
 			for(int i = 0; i < n.Length; i++)
 			{
-				if(n[i].BubbleType == ScanZone.enumBubbleType.BlockBubbleType)
+				if(n[i].BubbleType == ScanZone.enumBubbleType.Block)
 				{
 					strBuild.Remove(0, strBuild.Length);
 					int x0 = n[i].X;

@@ -63,7 +63,7 @@ namespace Dornedex.DataScanner.ImageProcessing
 			int[] zoney = new int[zone.Label.Length];
 			double zonewidth;
 			double zoneheight;
-			if(zone.ReadOrder == ScanZone.enumReadOrder.VerticalRead)
+			if(zone.ReadOrder == ScanZone.enumReadOrder.Vertical)
 			{
 				// In a vertical read the labels sit side by side, so the zone width is divided
 				// among them. Example: width 200 with 5 labels gives 40 per cell.

@@ -8,7 +8,7 @@ using Dornedex.DataScanner.Configuration;
 using Dornedex.DataScanner.Type;
 using Dornedex.DataScanner.Helper;
 using Dornedex.Utility;
-using Dornedex.Core.Type.Paper;
+using static Dornedex.Core.Type.Paper;
 
 namespace Dornedex.DataScanner.WebService
 {
@@ -97,7 +97,7 @@ namespace Dornedex.DataScanner.WebService
                             // Only the exact lowercase value vertical selects VERTICAL. Any other
                             // non-blank value gives HORIZONTAL, and a blank one leaves the
                             // default.
-                            zones[i].ReadOrder = readOrderValue.Equals("vertical") ? ScanZone.enumReadOrder.VERTICAL : ScanZone.enumReadOrder.HORIZONTAL;
+                            zones[i].ReadOrder = readOrderValue.Equals("vertical") ? ScanZone.enumReadOrder.Vertical : ScanZone.enumReadOrder.Horizontal;
                         }
 
                         string bubbleType = tempTable.Rows[i]["bubbletype"].ToString();
@@ -107,14 +107,14 @@ namespace Dornedex.DataScanner.WebService
                             switch (bubbleType)
                             {
                                 case "block":
-                                    zones[i].BubbleType = ScanZone.enumBubbleType.BLOCK;
+                                    zones[i].BubbleType = ScanZone.enumBubbleType.Block;
                                     break;
                                 case "short_answer":
-                                    zones[i].BubbleType = ScanZone.enumBubbleType.SHORT_ANSWER;
+                                    zones[i].BubbleType = ScanZone.enumBubbleType.ShortAnswer;
                                     break;
                                 // An unknown non-blank type falls back to BUBBLE.
                                 default:
-                                    zones[i].BubbleType = ScanZone.enumBubbleType.BUBBLE;
+                                    zones[i].BubbleType = ScanZone.enumBubbleType.Single;
                                     break;
                             }
                         }
@@ -310,7 +310,7 @@ namespace Dornedex.DataScanner.WebService
 
         public PaperFormat GetPaperSize(int examId)
 		{
-            PaperFormat returnValue = PaperFormat.LETTER;
+            PaperFormat returnValue = PaperFormat.Letter;
 
             try
             {
@@ -331,7 +331,7 @@ namespace Dornedex.DataScanner.WebService
                         returnValue = PaperFormat.A4;
                         break;
                     default:
-                        returnValue = PaperFormat.LETTER;
+                        returnValue = PaperFormat.Letter;
                         break;
                 } // End Switch     
             }

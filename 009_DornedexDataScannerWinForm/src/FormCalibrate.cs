@@ -16,9 +16,7 @@ using Dornedex.DataScanner.ImageProcessing;
 using Dornedex.Utility;
 
 using Dornedex.Core.WinForm;
-using Dornedex.Core.Type.Paper;
-using Dornedex.Core.Type.Process;
-using Dornedex.Core.Type.Document;
+using static Dornedex.Core.Type.Paper;
 
 namespace Dornedex.DataScanner.WinForm
 {

@@ -37,6 +37,8 @@ namespace Dornedex.Utility
 		{
 			//创建基础文件的副本
 			string newFilePath = string.Format(@"{0:S}.new", sourceFile);
+			// On first start the per-machine folder does not exist yet.
+			Directory.CreateDirectory(Path.GetDirectoryName(newFilePath));
 			File.Copy(basedFile, newFilePath, true);
 
 			//初始化目标文件的XML更新类

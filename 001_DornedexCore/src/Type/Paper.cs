@@ -18,7 +18,7 @@ namespace Dornedex.Core.Type
 
 		#region Data Members
 
-		public enum PaperFormat	{ Letter, Legal };
+		public enum PaperFormat	{ Letter, Legal, A4 };
 
 		private PaperFormat format = PaperFormat.Letter;
 		/// <summary>
