@@ -67,8 +67,8 @@ namespace Dornedex.DataScanner.Configuration
 
 			// Settings live under the common application data folder, so every Windows user on the
 			// machine shares one file.
-			dataPath = string.Format("{0:S}\\{1:S}\\{2:S}"
-										, Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
+			// Path.Combine gives a real path on every system, as GDI+ takes paths unmapped.
+			dataPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)
 										, Application.CompanyName
 										, Application.ProductName);
 		}
