@@ -103,7 +103,7 @@ namespace Dornedex.DataScanner.ImageProcessing
 		public AnswerSheet ReprocessImage(int pageNumber)
 		{
 			AnswerSheet result = getNewEmptySheet();
-			string imageFile = string.Format("{0}\\{1}{2}", config.DataPath, pageNumber, 
+			string imageFile = System.IO.Path.Combine(config.DataPath, pageNumber +
 				ConfigurationSettings.AppSettings["ImageFileTemplate"]);
 			try
 			{
@@ -130,7 +130,7 @@ namespace Dornedex.DataScanner.ImageProcessing
 			// The page number arrives boxed as an object so the method can run as a thread start.
 			int p = Convert.ToInt32(pageNumber.ToString());
 			AnswerSheet sheet = getNewEmptySheet();
-			string imageFile = string.Format("{0}\\{1}{2}", config.DataPath, p, 
+			string imageFile = System.IO.Path.Combine(config.DataPath, p +
 				ConfigurationSettings.AppSettings["ImageFileTemplate"]);
 			try
 			{
@@ -140,8 +140,9 @@ namespace Dornedex.DataScanner.ImageProcessing
 					normalizedImage = imageTransformer.Normalize(unNormalizedImage);
 				}
 				// Overwrites the source image with the normalized one; ReprocessImage depends on
-				// this.
-				normalizedImage.Save(imageFile, ImageFormat.Tiff);
+				// this. Saved as PNG: libgdiplus cannot save a 1bpp TIFF, and GDI+ reads the file
+				// by its content, whatever its name says.
+				normalizedImage.Save(imageFile, ImageFormat.Png);
 				sheet = startOmr(normalizedImage);
 				normalizedImage.Dispose();
 			}

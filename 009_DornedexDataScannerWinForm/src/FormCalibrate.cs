@@ -558,7 +558,7 @@ namespace Dornedex.DataScanner.WinForm
 		{
 			// The page number goes between the data path and the template. Page 3 gives
 			// "<DataPath>\3" followed by the template text.
-			string imageFile = string.Format("{0}\\{1}{2}", config.DataPath, pageNumber, this.fileTemplate);
+			string imageFile = Path.Combine(config.DataPath, pageNumber + this.fileTemplate);
 
 			// add image to panel
 			this.imagePanel.Image = Image.FromFile(imageFile);
