@@ -151,9 +151,14 @@ namespace Dornedex.DataScanner.WebService
 				{
 					// the next call to reader.ReadElementString() will
 					// return a string representation of the element
-					return reader.ReadElementString();
+					string value = reader.ReadElementString();
+					// Closing the reply frees its connection; without it the calls after the
+					// second one wait for a free connection until they time out.
+					dataStream.Close();
+					return value;
 				}
 			}
+			dataStream.Close();
 			return null;
 		}
 
@@ -172,6 +177,7 @@ namespace Dornedex.DataScanner.WebService
 			XmlTextReader reader = new XmlTextReader(dataStream);
 			reader.XmlResolver = null;
 			ds.ReadXml(reader);
+			dataStream.Close();
 
 			if (ds.Tables.IndexOf(node) > 0)
 			{
@@ -238,6 +244,15 @@ namespace Dornedex.DataScanner.WebService
 						}
 						soapParams.Append("</item>");
 					}
+					soapParams.Append(string.Format("</{0:S}>", param));
+				}
+				else if (paramValueType == typeof(string[]))
+				{
+					// A string array (the answers of one sheet) is embedded as in an item above.
+					string[] items = (string[])paramValue;
+					soapParams.Append(string.Format("<{0:S} xsi:type=\"SOAP-ENC:Array\" SOAP-ENC:arrayType=\"xsd:string[{1:D}]\">", param, items.Length));
+					foreach (string itemValue in items)
+						soapParams.Append(string.Format("<item xsi:type=\"xsd:string\">{0:S}</item>", itemValue));
 					soapParams.Append(string.Format("</{0:S}>", param));
 				}
 				else

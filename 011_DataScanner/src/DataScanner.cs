@@ -59,6 +59,8 @@ namespace DataScanner
 					var sOld_Config_File =
 						string.Format("{0:S}\\__{1:S}", Application.StartupPath,
 						              ConfigurationSettings.AppSettings["UserConfigFileName"]);
+					// The copy left by an earlier start would make the move fail.
+					File.Delete(sOld_Config_File);
 					File.Move(sConfig_File, sOld_Config_File);
 
 					// Old file is renamed, call the config updater
