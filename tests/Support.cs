@@ -57,6 +57,10 @@ namespace Tests
 			config.Port = Port;
 			config.SiteName = "demo";
 			config.ConnectionTimeout = 10000;
+			// As LoadConfiguration takes them from the settings (0.25 inch margins).
+			config.RegistrationMarkSearchWidth = config.RegistrationMarkSearchHeight = 100;
+			config.RegistrationMarkTopMargin = config.RegistrationMarkBottomMargin = 75;
+			config.RegistrationMarkLeftMargin = config.RegistrationMarkRightMargin = 75;
 			return config;
 		}
 

@@ -63,7 +63,6 @@ namespace Dornedex.DataScanner.Helper
 
             Marshal.Copy( target, 0, bits.Scan0, target.Length );
             bitonal.UnlockBits( bits );
-            bitonal.SetResolution( original.HorizontalResolution, original.VerticalResolution );
             return bitonal;
         }
 
