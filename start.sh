@@ -9,7 +9,7 @@ export MONO_IOMAP=all
 run="$PWD/run"; mkdir -p "$run/server"
 server=stubs/DataDirectorServer/bin/Debug/DataDirectorServer.exe
 if [ ! -d "$run/feeder" ]; then
-  mono $server print 7 "$run/feeder" 123 2 A "1001=A/B/C/D/A/B/T/F/C/42" "1002=A//C/D/A/B/T/F/C/07" "1003=AB/B/C/D/A/B/T/F/C/15" >/dev/null
+  mono $server print 7 "$run/feeder" 123 2 A "1001=A/B/C/D/A/B/T/F/C/42" "1002=A//C/D/A/B/T/F/C/07" "1003=AB/B/C/D/A/B/T/F/C/15" "9999=A/B/C/D/A/B/T/F/C/11" >/dev/null
 fi
 export DATASCANNER_FEEDER="${DATASCANNER_FEEDER:-$run/feeder}"
 mono $server serve 8080 "$run/server" & server_pid=$!

@@ -153,14 +153,9 @@ namespace Tests
 			token.ExamId = 7;
 			ListHelper documents = sheets(sheet("1002", true, false), sheet("1003", true, true), sheet("1004", false, false), sheet("9998", true, false));
 
-			DataTable result;
-			using (var form = new FormUploadResults(documents, token, config))
-			{
-				form.Show();
-				while (form.InProgress) { Application.DoEvents(); Thread.Sleep(10); }
-				Assert.Equal("", form.ErrorMessage);
-				result = form.ResultTable;
-			}
+			string error;
+			DataTable result = FormMain.Upload(documents, token, config, out error);
+			Assert.Equal("", error);
 
 			Assert.Equal(2, result.Rows.Count);
 			string failures = FormMain.MarkCommitted(documents, result);

@@ -717,6 +717,7 @@ namespace Dornedex.DataScanner.WinForm
 			chkApprove.Enabled = !sheet.Committed;
 			gridSheet.ReadOnly = sheet.Committed;
 			showingSheet = false;
+			updateButtons();
 		}
 
 		private void gridSheet_CellEndEdit(object sender, DataGridViewCellEventArgs e)
@@ -817,19 +818,8 @@ namespace Dornedex.DataScanner.WinForm
 
 		private void btnCommit_Click(object sender, EventArgs e)
 		{
-			DataTable resultTable;
 			string errorMessage;
-			using (FormUploadResults formUploadResults = new FormUploadResults(documents, token, config))
-			{
-				formUploadResults.Show(this);
-				while (formUploadResults.InProgress)
-				{
-					Application.DoEvents();
-					Thread.Sleep(20);
-				}
-				resultTable = formUploadResults.ResultTable;
-				errorMessage = formUploadResults.ErrorMessage;
-			}
+			DataTable resultTable = Upload(documents, token, config, out errorMessage);
 			if (errorMessage.Length > 0)
 			{
 				MessageHelper.Warning(errorMessage);
@@ -843,6 +833,24 @@ namespace Dornedex.DataScanner.WinForm
 			MessageBox.Show(this, string.Format("{0} result(s) saved to DataDirector.{1}", countSaved(resultTable),
 				failures.Length > 0 ? "\n\nNot saved:\n" + failures : ""), "Commit Results", MessageBoxButtons.OK,
 				failures.Length > 0 ? MessageBoxIcon.Warning : MessageBoxIcon.Information);
+		}
+
+		/// <summary>
+		/// Sends the approved, unsaved sheets through FormUploadResults, shown until it is done.
+		/// </summary>
+		public static DataTable Upload(ListHelper documents, Token token, Configuration.Configuration config, out string errorMessage)
+		{
+			using (FormUploadResults formUploadResults = new FormUploadResults(documents, token, config))
+			{
+				formUploadResults.Show();
+				// The form updates itself from a thread of its own, so this thread leaves the
+				// window alone (no DoEvents) until the upload ends and that thread's last update.
+				while (formUploadResults.InProgress)
+					Thread.Sleep(20);
+				Thread.Sleep(100);
+				errorMessage = formUploadResults.ErrorMessage;
+				return formUploadResults.ResultTable;
+			}
 		}
 
 		/// <summary>
