@@ -167,15 +167,7 @@ internal partial class Module
       string file = Path.GetTempFileName(), result = file + ".pdf";
       try
       {
-         using ( MemoryStream content = new MemoryStream() )
-         {
-            byte[] buffer = new byte[65536];
-            int read;
-            fixed ( byte * p = buffer )
-               while ( (read = pDispatch.pRedirects.Read(FileHandle, new IntPtr(p), buffer.Length)) > 0 )
-                  content.Write(buffer, 0, read);
-            File.WriteAllBytes(file, content.ToArray());
-         }
+         copy(pDispatch.pRedirects, FileHandle, file);
          int pages = int.Parse(ghostscript(string.Format("-q -dNODISPLAY -dSAFER --permit-file-read=\"{0}\" -c \"({0}) (r) file runpdfbegin pdfpagecount = quit\"", file)).Trim());
          if ( nPage < 1 || nPage > pages || pages == 1 )
             return(-9);
@@ -203,7 +195,7 @@ internal partial class Module
    /// Copies the file, read through the host's redirects, to a temporary file for Ghostscript;
    /// null when it cannot be opened.
    /// </summary>
-   private static unsafe string copyToTemp ( KernelCodecsRedirects redirects, string fileName )
+   private static string copyToTemp ( KernelCodecsRedirects redirects, string fileName )
    {
       System.IO.Stream stream = redirects.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
       if ( stream == null )
@@ -211,20 +203,28 @@ internal partial class Module
       string file = Path.GetTempFileName();
       try
       {
-         using ( FileStream copy = File.Create(file) )
-         {
-            byte[] buffer = new byte[65536];
-            int read;
-            fixed ( byte * p = buffer )
-               while ( (read = redirects.Read(stream, new IntPtr(p), buffer.Length)) > 0 )
-                  copy.Write(buffer, 0, read);
-         }
+         copy(redirects, stream, file);
       }
       finally
       {
          redirects.Close(stream);
       }
       return(file);
+   }
+
+   /// <summary>
+   /// Copies the rest of the stream, read through the host's redirects, into the file.
+   /// </summary>
+   private static unsafe void copy ( KernelCodecsRedirects redirects, System.IO.Stream stream, string file )
+   {
+      using ( FileStream target = File.Create(file) )
+      {
+         byte[] buffer = new byte[65536];
+         int read;
+         fixed ( byte * p = buffer )
+            while ( (read = redirects.Read(stream, new IntPtr(p), buffer.Length)) > 0 )
+               target.Write(buffer, 0, read);
+      }
    }
 
    private static string ghostscript ( string arguments )
