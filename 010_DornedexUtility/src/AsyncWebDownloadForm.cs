@@ -273,8 +273,10 @@ namespace Dornedex.Utility
 			AsyncDownloadThread download = new AsyncDownloadThread();
 			download.DownloadUrl = this.url;
 			download.WebProxy = this.webProxy;
-			download.CompleteCallback += new Dornedex.Utility.DownloadCompleteHandler(this.downloadProgressCallback);
-			download.ProgressCallback += new Dornedex.Utility.DownloadProgressHandler(this.downloadProgressCallback);
+			// The download thread hands each callback to the form's own thread and waits for it:
+			// the controls may only be used on the thread that made them.
+			download.CompleteCallback += delegate(byte[] data) { this.Invoke(new Dornedex.Utility.DownloadCompleteHandler(this.downloadProgressCallback), new object[] { data }); };
+			download.ProgressCallback += delegate(int bytesSoFar, int totalBytes) { this.Invoke(new Dornedex.Utility.DownloadProgressHandler(this.downloadProgressCallback), new object[] { bytesSoFar, totalBytes }); };
 			downloadTread = new Thread(new ThreadStart(download.Download));
 			downloadTread.Start();
 		}
