@@ -207,7 +207,8 @@ namespace Dornedex.DataScanner.ImageAcquisition
                     using (IRasterImage image = e.Image)
                     {
                         pageCounter++;
-                        // The file is DataPath\{page}{fileTemplate}, joined by Path.Combine so GDI+ gets a real path. For example, page 3 with a
+                        // The file is DataPath\{page}{fileTemplate}, joined by Path.Combine so GDI+
+                        // gets a real path. For example, page 3 with a
                         // template of "_scan.tif" becomes "3_scan.tif". A null template leaves
                         // only the number.
                         e.Image.ConvertToGdiPlusImage().Save(System.IO.Path.Combine(config.DataPath, pageCounter + fileTemplate), System.Drawing.Imaging.ImageFormat.Tiff);

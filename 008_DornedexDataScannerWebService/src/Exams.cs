@@ -94,8 +94,8 @@ namespace Dornedex.DataScanner.WebService
                         string readOrderValue = tempTable.Rows[i]["readorder"].ToString();
                         if (readOrderValue.Trim().Length > 0)
                         {
-                            // Only the exact lowercase value vertical selects VERTICAL. Any other
-                            // non-blank value gives HORIZONTAL, and a blank one leaves the
+                            // Only the exact lowercase value vertical selects Vertical. Any other
+                            // non-blank value gives Horizontal, and a blank one leaves the
                             // default.
                             zones[i].ReadOrder = readOrderValue.Equals("vertical") ? ScanZone.enumReadOrder.Vertical : ScanZone.enumReadOrder.Horizontal;
                         }
@@ -112,7 +112,7 @@ namespace Dornedex.DataScanner.WebService
                                 case "short_answer":
                                     zones[i].BubbleType = ScanZone.enumBubbleType.ShortAnswer;
                                     break;
-                                // An unknown non-blank type falls back to BUBBLE.
+                                // An unknown non-blank type falls back to Single.
                                 default:
                                     zones[i].BubbleType = ScanZone.enumBubbleType.Single;
                                     break;
@@ -324,7 +324,7 @@ namespace Dornedex.DataScanner.WebService
 
                 string result = soap.GetXmlElementValue("return");
 
-                // Only 1 means A4; any other reply, and any failure, gives LETTER.
+                // Only 1 means A4; any other reply, and any failure, gives Letter.
                 switch (result)
                 {
                     case "1":
