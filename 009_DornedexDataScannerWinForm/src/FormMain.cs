@@ -736,7 +736,8 @@ namespace Dornedex.DataScanner.WinForm
 				default: sheet.Answers[e.RowIndex - 4] = value; break;
 			}
 			documents[page.ToString()] = sheet;
-			refreshDocumentList();
+			// The list shows the sheet again, which refills the grid: not inside the grid's own event.
+			BeginInvoke(new MethodInvoker(refreshDocumentList));
 		}
 
 		private void chkApprove_CheckedChanged(object sender, EventArgs e)
