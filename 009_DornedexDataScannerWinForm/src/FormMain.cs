@@ -622,7 +622,7 @@ namespace Dornedex.DataScanner.WinForm
 		{
 			sheet.SiteId = token.SiteId.ToString();
 			sheet.ExamId = token.ExamId.ToString();
-			sheet.Approved = isProcessed(sheet) && IsApproved(sheet, config);
+			sheet.Approved = IsApproved(sheet, config);
 			documents[pageNumber.ToString()] = sheet;
 		}
 

@@ -249,7 +249,7 @@ namespace DataDirectorServer
 		public Bitmap Draw(int examId, string teacherId, string period, string version, string studentId, string[] answers)
 		{
 			XElement exam = data.Elements("exam").First(e => (int)e.Attribute("id") == examId);
-			int width = (int)(8.5 * Dpi), height = (string)exam.Attribute("paper") == "2" ? 14 * Dpi : 11 * Dpi;
+			int width = (int)(8.5 * Dpi), height = 11 * Dpi;  // Letter: Paper treats A4 as Letter too
 			var page = new Bitmap(width, height, PixelFormat.Format24bppRgb);
 			page.SetResolution(Dpi, Dpi);
 			using (Graphics g = Graphics.FromImage(page))
