@@ -1,5 +1,7 @@
+using System;
 using System.Collections;
 using System.IO;
+using Dornedex.DataScanner.Core;
 using Dornedex.DataScanner.Helper;
 using Xunit;
 
@@ -17,6 +19,21 @@ namespace Tests
 				log.Add(new ArrayList { "b", "c" });
 
 			Assert.Equal(new[] { "1\ta\t2", "b,c" }, File.ReadAllLines(file));
+		}
+
+		[Fact]
+		public void ErrorLogWritesAThrownExceptionAsOneRow()
+		{
+			var config = Support.NewConfiguration();
+			try { throw new InvalidOperationException("Marks not found."); }
+			catch (Exception ex) { new ErrorLog(config).Add(ex, "Scan"); }
+
+			string[] rows = File.ReadAllLines(Path.Combine(config.LogFileDirectory, "Error.log"));
+			Assert.Single(rows);
+			string[] columns = rows[0].Split('\t');
+			Assert.True(DateTime.Parse(columns[0]) > DateTime.Now.AddMinutes(-2));
+			Assert.Equal(new[] { "Scan", "Tests", "Marks not found." }, new[] { columns[1], columns[2], columns[3] });
+			Assert.Contains("ErrorLogWritesAThrownExceptionAsOneRow", columns[4]);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using Dornedex.Core.Diagnostics;
 using Dornedex.DataScanner.Type;
 using Dornedex.DataScanner.WebService;
 using Xunit;
@@ -54,6 +55,31 @@ namespace Tests
 				Assert.Contains("system student ID", exams.ErrorMessage);
 			}
 			Assert.Contains("8\t1004\t123\t1\tA\tA|B", File.ReadAllText(Path.Combine(server.OutFolder, "results.txt")));
+		}
+
+		[Fact]
+		public void RegisterRecordsTheUserVersionAndHardware()
+		{
+			var config = server.NewClient();
+			Token token = server.LogIn(config);
+			LocalMachineConfiguration machine = new HardwareConfiguration().LocalMachine;
+			Assert.Equal(1, new Registration(token, config).Register("2.1.0.5", machine.CpuName, machine.CpuSpeed, machine.MacAddress));
+			Assert.Contains(string.Join("\t", "teacher", "2.1.0.5", machine.CpuName, machine.CpuSpeed, machine.MacAddress) + "\n",
+				File.ReadAllText(Path.Combine(server.OutFolder, "registrations.txt")));
+		}
+
+		[Fact]
+		public void ExamQueriesAnswerForEachExam()
+		{
+			var config = server.NewClient();
+			Token token = server.LogIn(config);
+			using (var exams = new Exams(token, config))
+			{
+				Assert.Equal("10", exams.GetExamSectionNumQuestions(7));
+				Assert.Equal("2", exams.GetExamSectionNumQuestions(8));
+				Assert.False(exams.IsSequentiallyClusteredFormat(7));
+				Assert.True(exams.IsSequentiallyClusteredFormat(8));
+			}
 		}
 	}
 }

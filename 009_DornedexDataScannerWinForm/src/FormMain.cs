@@ -313,7 +313,16 @@ namespace Dornedex.DataScanner.WinForm
 			if (result != 1)
 			{
 				string message = string.IsNullOrEmpty(errorMessage) ? "Invalid user name or password." : errorMessage;
-				logError(new Exception(message), "Login");
+				try
+				{
+					// Thrown and caught, as UploadResultThread does, so that the error log gets
+					// its source and stack trace.
+					throw new Exception(message);
+				}
+				catch (Exception ex)
+				{
+					logError(ex, "Login");
+				}
 				MessageBox.Show(this, message, "Login Failed", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				token = null;
 				return;
