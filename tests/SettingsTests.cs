@@ -61,6 +61,20 @@ namespace Tests
 			Assert.Equal("127.0.0.1", userFile.GetValue("BaseUrl"));
 			Assert.Equal("30000", userFile.GetValue("ConnectionTimeout"));
 			Assert.Equal("new", userFile.GetValue("NewKey"));
+			// The shipped file is left free for the next start to replace.
+			using (new FileStream(shipped, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+		}
+
+		[Fact]
+		public void UpdateCheckComparesVersionsNumberByNumber()
+		{
+			// The version file is kept for a moment in the program's data folder.
+			Directory.CreateDirectory(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData),
+				System.Windows.Forms.Application.CompanyName, System.Windows.Forms.Application.ProductName));
+			string url = "http://127.0.0.1:" + server.Port + "/version.xml";
+			// The server offers 3.0.0.0 and the release candidate 3.0.0.1.
+			Assert.True(new VersionUpdater().CheckUpdate(url, "2.11.0.0", null));
+			Assert.False(new VersionUpdater().CheckUpdate(url, "3.0.0.1", null));
 		}
 
 		[Fact]

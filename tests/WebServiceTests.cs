@@ -66,6 +66,9 @@ namespace Tests
 			Assert.Equal(1, new Registration(token, config).Register("2.1.0.5", machine.CpuName, machine.CpuSpeed, machine.MacAddress));
 			Assert.Contains(string.Join("\t", "teacher", "2.1.0.5", machine.CpuName, machine.CpuSpeed, machine.MacAddress) + "\n",
 				File.ReadAllText(Path.Combine(server.OutFolder, "registrations.txt")));
+			// Characters that XML reserves arrive as they were sent.
+			Assert.Equal(1, new Registration(token, config).Register("2.1.0.5", "R&D <lab> CPU", machine.CpuSpeed, machine.MacAddress));
+			Assert.Contains("\tR&D <lab> CPU\t", File.ReadAllText(Path.Combine(server.OutFolder, "registrations.txt")));
 		}
 
 		[Fact]

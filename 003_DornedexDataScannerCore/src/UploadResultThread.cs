@@ -81,12 +81,12 @@ namespace Dornedex.DataScanner.Core
 					{
 						try
 						{
+							// The row is reused for each failure, so it is emptied before it is
+							// filled, even when writing the one before failed.
+							logRow.Clear();
 							logRow.Add(answerSheet.LocalStudentId);
 							logRow.Add(ex.Message);
 							this.log.Add(logRow);
-							// The row is reused for each failure, so it is emptied after it is
-							// written.
-							logRow.Clear();
 						}
 						catch
 						{

@@ -142,9 +142,11 @@ namespace Dornedex.DataScanner.ImageProcessing
 				// Overwrites the source image with the normalized one; ReprocessImage depends on
 				// this. Saved as PNG: libgdiplus cannot save a 1bpp TIFF, and GDI+ reads the file
 				// by its content, whatever its name says.
-				normalizedImage.Save(imageFile, ImageFormat.Png);
-				sheet = startOmr(normalizedImage);
-				normalizedImage.Dispose();
+				using(normalizedImage)
+				{
+					normalizedImage.Save(imageFile, ImageFormat.Png);
+					sheet = startOmr(normalizedImage);
+				}
 			}
 			catch(RegistrationMarkException regEx)
 			{

@@ -72,7 +72,8 @@ namespace Dornedex.DataScanner.ImageProcessing
 		public bool RegisterTemplate(Bitmap templateImage)
 		{
 			bool result = true;
-			refPoints = searchRegistrationMarks(ImageHelper.ConvertToBitonal(templateImage));
+			using(Bitmap bitonalTemplate = ImageHelper.ConvertToBitonal(templateImage))
+				refPoints = searchRegistrationMarks(bitonalTemplate);
 			foreach(Point pt in refPoints)
 				if(pt.IsEmpty)
 				{
@@ -99,7 +100,8 @@ namespace Dornedex.DataScanner.ImageProcessing
 				// anything wider than docWidth is cropped.
 				g.DrawImage(sourceImage, 0, 0, sourceImage.Width, docHeight);
 			}
-			sourceImage = ImageHelper.ConvertToBitonal(resizedImage);
+			using(resizedImage)
+				sourceImage = ImageHelper.ConvertToBitonal(resizedImage);
 			#endregion
 
 			// A mark counts as missing when its centroid is Point.Empty, so a real mark at (0,0)
@@ -117,6 +119,8 @@ namespace Dornedex.DataScanner.ImageProcessing
 			#region Perform rotational transformation
 
 			Bitmap rotatedImage = new Bitmap(docWidth, docHeight); 
+			// The bitonal copy of the resized image is released once drawn rotated.
+			using(sourceImage)
 			using(Graphics g = Graphics.FromImage(rotatedImage))
 			{
 				using(Matrix rotationMatrix = new Matrix())
@@ -131,6 +135,7 @@ namespace Dornedex.DataScanner.ImageProcessing
 			}
 			#endregion
 			Bitmap scaledImage;
+			using(rotatedImage)
 			using(sourceImage = ImageHelper.ConvertToBitonal(rotatedImage))
 			{
 				#region Perform translational and scaling transformation
@@ -165,7 +170,8 @@ namespace Dornedex.DataScanner.ImageProcessing
 			GC.Collect();
 			// Scaling interpolates gray pixels, so the result is made bitonal again before OMR
 			// reads bits.
-			return ImageHelper.ConvertToBitonal(scaledImage);
+			using(scaledImage)
+				return ImageHelper.ConvertToBitonal(scaledImage);
 		}
 
 		/// <summary>

@@ -145,9 +145,9 @@ namespace Dornedex.DataScanner.ImageProcessing
 					}
 				}
 			}
-			// In single-character mode the darkest qualifying label wins. If none qualifies, this
-			// appends a space, so the result is never empty.
-			if(singleCharacterOnly) result.Append(currentMaxChar);
+			// In single-character mode the darkest qualifying label wins. If none qualifies, the
+			// result stays empty and takes the unmarked identifier below.
+			if(singleCharacterOnly && currentMaxValue > 0) result.Append(currentMaxChar);
 			if(result.Length == 0) result.Append(unmarkedIdentifier);
 			return result.ToString();
 		}

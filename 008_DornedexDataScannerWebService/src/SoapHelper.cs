@@ -82,7 +82,7 @@ namespace Dornedex.DataScanner.WebService
 				// default UTF-8 encoding without a byte order mark; "café" is 4 characters but 5
 				// bytes.
 				request.ContentLength = Encoding.UTF8.GetByteCount(soapEnv);
-				request.Headers.Add(action);
+				request.Headers.Add("SOAPAction", action);
 				// Sending back the cookie from the previous reply lets the server keep the same
 				// session across calls.
 				if (token.Cookie != null)
@@ -179,7 +179,7 @@ namespace Dornedex.DataScanner.WebService
 			ds.ReadXml(reader);
 			dataStream.Close();
 
-			if (ds.Tables.IndexOf(node) > 0)
+			if (ds.Tables.IndexOf(node) >= 0)
 			{
 				dt = ds.Tables[node];
 			}
@@ -232,13 +232,13 @@ namespace Dornedex.DataScanner.WebService
 								soapParams.Append(string.Format("<{0:S} xsi:type=\"SOAP-ENC:Array\" SOAP-ENC:arrayType=\"xsd:string[{1:D}]\">", aparam, items.Length));
 								foreach (string itemValue in items)
 								{
-									soapParams.Append(string.Format("<item xsi:type=\"xsd:string\">{0:S}</item>", itemValue));
+									soapParams.Append(string.Format("<item xsi:type=\"xsd:string\">{0:S}</item>", System.Security.SecurityElement.Escape(itemValue)));
 								}
 								soapParams.Append(string.Format("</{0:S}>", aparam));
 							}
 							else
 							{
-								string avalue = alh[aparam].ToString();
+								string avalue = System.Security.SecurityElement.Escape(alh[aparam].ToString());
 								soapParams.Append(string.Format("<{0:S} xsi:type=\"xsd:string\">{1:S}</{2:S}>", aparam, avalue, aparam));
 							}
 						}
@@ -252,13 +252,14 @@ namespace Dornedex.DataScanner.WebService
 					string[] items = (string[])paramValue;
 					soapParams.Append(string.Format("<{0:S} xsi:type=\"SOAP-ENC:Array\" SOAP-ENC:arrayType=\"xsd:string[{1:D}]\">", param, items.Length));
 					foreach (string itemValue in items)
-						soapParams.Append(string.Format("<item xsi:type=\"xsd:string\">{0:S}</item>", itemValue));
+						soapParams.Append(string.Format("<item xsi:type=\"xsd:string\">{0:S}</item>", System.Security.SecurityElement.Escape(itemValue)));
 					soapParams.Append(string.Format("</{0:S}>", param));
 				}
 				else
 				{
-					// otherwise embed the parameter value as a string
-					string value = paramsArray[param].ToString();
+					// otherwise embed the parameter value as a string, with the characters that XML
+					// reserves escaped
+					string value = System.Security.SecurityElement.Escape(paramsArray[param].ToString());
 					soapParams.Append(string.Format("<{0:S} xsi:type=\"xsd:string\">{1:S}</{2:S}>", param, value, param));
 				}
 			}

@@ -560,7 +560,9 @@ namespace Dornedex.DataScanner.WinForm
 			// "<DataPath>\3" followed by the template text.
 			string imageFile = Path.Combine(config.DataPath, pageNumber + this.fileTemplate);
 
-			// add image to panel
+			// add image to panel, releasing the one of the page before
+			if(this.imagePanel.Image != null)
+				this.imagePanel.Image.Dispose();
 			this.imagePanel.Image = Image.FromFile(imageFile);
 
 			// proper size for this.groupImage
@@ -670,70 +672,67 @@ namespace Dornedex.DataScanner.WinForm
 		{
 			// Lines are drawn only over a scanned image; their positions depend on the image size.
 			if(this.imagePanel.Image != null)
-				updateImagePanel();
+				updateImagePanel(e.Graphics);
 		}
 
-		// make border lines
-		private void updateImagePanel()
+		// make border lines, on the graphics of the paint that is under way
+		private void updateImagePanel(Graphics panel)
 		{
 			try
 			{
 				// build pen
-				using(Graphics panel = imagePanel.CreateGraphics())
+				using(Pen redPen = new Pen(Color.Red, 1))
 				{
-					using(Pen redPen = new Pen(Color.Red, 1))
-					{
-						redPen.DashStyle = DashStyle.Dash;
+					redPen.DashStyle = DashStyle.Dash;
 
-						int panelWidth = imagePanel.Width;
-						int panelHeight = imagePanel.Height;
+					int panelWidth = imagePanel.Width;
+					int panelHeight = imagePanel.Height;
 
-						// These ratios scale image pixels to panel pixels. With a panel 424 wide
-						// and an image 1700 wide, rx is about 0.249, so a 100 pixel margin draws
-						// about 25 panel pixels in.
-						float rx = ((float)panelWidth / (float)imagePanel.Image.Width);
-						float ry = ((float) panelHeight / (float)imagePanel.Image.Height);
+					// These ratios scale image pixels to panel pixels. With a panel 424 wide
+					// and an image 1700 wide, rx is about 0.249, so a 100 pixel margin draws
+					// about 25 panel pixels in.
+					float rx = ((float)panelWidth / (float)imagePanel.Image.Width);
+					float ry = ((float) panelHeight / (float)imagePanel.Image.Height);
 
-						// Only the right and bottom lines are pulled in by this amount; the left
-						// and top lines are not.
-						int offset = 3;
+					// Only the right and bottom lines are pulled in by this amount; the left
+					// and top lines are not.
+					int offset = 3;
 
-						// left line
-						float leftx1 = rx*Configuration.Configuration.MarginInchToPixel(leftMargin);
-						float lefty1 = ry*Configuration.Configuration.MarginInchToPixel(topMargin);
+					// left line
+					float leftx1 = rx*Configuration.Configuration.MarginInchToPixel(leftMargin);
+					float lefty1 = ry*Configuration.Configuration.MarginInchToPixel(topMargin);
 
-						float leftx2 = rx*Configuration.Configuration.MarginInchToPixel(leftMargin);
-						float lefty2 = panelHeight - ry*Configuration.Configuration.MarginInchToPixel(bottomMargin) - offset;
+					float leftx2 = rx*Configuration.Configuration.MarginInchToPixel(leftMargin);
+					float lefty2 = panelHeight - ry*Configuration.Configuration.MarginInchToPixel(bottomMargin) - offset;
 
-						panel.DrawLine(redPen, leftx1, lefty1, leftx2, lefty2);
+					panel.DrawLine(redPen, leftx1, lefty1, leftx2, lefty2);
 
-						// right line
-						float rightx1 = panelWidth - rx*Configuration.Configuration.MarginInchToPixel(rightMargin) - offset;
-						float righty1 = ry*Configuration.Configuration.MarginInchToPixel(topMargin);
+					// right line
+					float rightx1 = panelWidth - rx*Configuration.Configuration.MarginInchToPixel(rightMargin) - offset;
+					float righty1 = ry*Configuration.Configuration.MarginInchToPixel(topMargin);
 
-						float rightx2 = panelWidth - rx*Configuration.Configuration.MarginInchToPixel(rightMargin) - offset;
-						float righty2 = panelHeight - ry*Configuration.Configuration.MarginInchToPixel(bottomMargin) - offset;
+					float rightx2 = panelWidth - rx*Configuration.Configuration.MarginInchToPixel(rightMargin) - offset;
+					float righty2 = panelHeight - ry*Configuration.Configuration.MarginInchToPixel(bottomMargin) - offset;
 
-						panel.DrawLine(redPen, rightx1, righty1, rightx2, righty2);
+					panel.DrawLine(redPen, rightx1, righty1, rightx2, righty2);
 
-						// top line
-						float topx1 = rx*Configuration.Configuration.MarginInchToPixel(leftMargin);
-						float topy1 = ry*Configuration.Configuration.MarginInchToPixel(topMargin);
+					// top line
+					float topx1 = rx*Configuration.Configuration.MarginInchToPixel(leftMargin);
+					float topy1 = ry*Configuration.Configuration.MarginInchToPixel(topMargin);
 
-						float topx2 = panelWidth - rx*Configuration.Configuration.MarginInchToPixel(rightMargin) - offset;
-						float topy2 = ry*Configuration.Configuration.MarginInchToPixel(topMargin);
+					float topx2 = panelWidth - rx*Configuration.Configuration.MarginInchToPixel(rightMargin) - offset;
+					float topy2 = ry*Configuration.Configuration.MarginInchToPixel(topMargin);
 
-						panel.DrawLine(redPen, topx1, topy1, topx2, topy2);
+					panel.DrawLine(redPen, topx1, topy1, topx2, topy2);
 
-						// bottom line
-						float botx1 = rx*Configuration.Configuration.MarginInchToPixel(leftMargin);
-						float boty1 = panelHeight - ry*Configuration.Configuration.MarginInchToPixel(bottomMargin) - offset;
+					// bottom line
+					float botx1 = rx*Configuration.Configuration.MarginInchToPixel(leftMargin);
+					float boty1 = panelHeight - ry*Configuration.Configuration.MarginInchToPixel(bottomMargin) - offset;
 
-						float botx2 = panelWidth - rx*Configuration.Configuration.MarginInchToPixel(rightMargin) - offset;
-						float boty2 = panelHeight - ry*Configuration.Configuration.MarginInchToPixel(bottomMargin) - offset;
+					float botx2 = panelWidth - rx*Configuration.Configuration.MarginInchToPixel(rightMargin) - offset;
+					float boty2 = panelHeight - ry*Configuration.Configuration.MarginInchToPixel(bottomMargin) - offset;
 
-						panel.DrawLine(redPen, botx1, boty1, botx2, boty2);
-					}
+					panel.DrawLine(redPen, botx1, boty1, botx2, boty2);
 				}
 			}
 			catch(Exception e)

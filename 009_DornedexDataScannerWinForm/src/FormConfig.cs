@@ -102,10 +102,10 @@ namespace Dornedex.DataScanner.WinForm
 		// class scope member variables
 		private Configuration.Configuration config;			// configuration object
 
-		// log file paths  
-		private string summaryLogFile;		
-		private string errorLogFile;
-		private string uploadLogFile;
+		// log file paths, in the log folder that config holds at the time
+		private string summaryLogFile { get { return string.Format("{0}\\{1}",this.config.LogFileDirectory, System.Configuration.ConfigurationSettings.AppSettings["SummaryLogFileName"]); } }
+		private string errorLogFile { get { return string.Format("{0}\\{1}",this.config.LogFileDirectory, System.Configuration.ConfigurationSettings.AppSettings["ErrorLogFileName"]); } }
+		private string uploadLogFile { get { return string.Format("{0}\\{1}",this.config.LogFileDirectory, System.Configuration.ConfigurationSettings.AppSettings["UploadLogFileName"]); } }
 
 		// class object's state
 		private bool isCancelled;
@@ -122,13 +122,6 @@ namespace Dornedex.DataScanner.WinForm
 			InitializeComponent();
 
 			this.config = config;
-			// initialize log file paths
-			errorLogFile = string.Format("{0}\\{1}",this.config.LogFileDirectory, System.Configuration.ConfigurationSettings.AppSettings["ErrorLogFileName"]);
-			// The log file paths are fixed from LogFileDirectory when the form is built. Choosing
-			// a different log folder in this dialog does not move them until the form is created
-			// again.
-			summaryLogFile = string.Format("{0}\\{1}",this.config.LogFileDirectory, System.Configuration.ConfigurationSettings.AppSettings["SummaryLogFileName"]);
-			uploadLogFile = string.Format("{0}\\{1}",this.config.LogFileDirectory, System.Configuration.ConfigurationSettings.AppSettings["UploadLogFileName"]);
 		}
 
 		/// <summary>
@@ -1821,6 +1814,7 @@ namespace Dornedex.DataScanner.WinForm
 					updatePaperPreview(g);
 				}
 			}
+			f.Dispose();
 		}
 
 		/// <summary>

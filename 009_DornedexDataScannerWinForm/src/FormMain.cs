@@ -853,11 +853,13 @@ namespace Dornedex.DataScanner.WinForm
 			using (FormUploadResults formUploadResults = new FormUploadResults(documents, token, config))
 			{
 				formUploadResults.Show();
-				// The form updates itself from a thread of its own, so this thread leaves the
-				// window alone (no DoEvents) until the upload ends and that thread's last update.
+				// The form's threads hand their updates to this thread, so it keeps pumping
+				// messages until the upload and the last of those updates end.
 				while (formUploadResults.InProgress)
+				{
+					Application.DoEvents();
 					Thread.Sleep(20);
-				Thread.Sleep(100);
+				}
 				errorMessage = formUploadResults.ErrorMessage;
 				return formUploadResults.ResultTable;
 			}

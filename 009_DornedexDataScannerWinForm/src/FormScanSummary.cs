@@ -631,14 +631,14 @@ namespace Dornedex.DataScanner.WinForm
 					e.Graphics.DrawString(line, pf, br, new RectangleF(leftMargin, yPos, e.MarginBounds.Width, (float)e.MarginBounds.Height)); 
 					// Advance by the estimated number of wrapped lines rather than by one. For
 					// example, 200 characters at 8.25 on a width of 650 gives 1650 / 650 = 2.54,
-					// rounded up to 3 lines.
-					count += (int)Math.Ceiling( (double)(line.Length*pf.Size) / e.MarginBounds.Width); 
+					// rounded up to 3 lines. An empty line still takes one line.
+					count += Math.Max(1, (int)Math.Ceiling( (double)(line.Length*pf.Size) / e.MarginBounds.Width)); 
 					
 				} 
 				
 				// If there are more lines, print another page. 
 				
-				if (line != null) 
+				if (sr.Peek() != -1) 
 					e.HasMorePages=true; 
 				else 
 				{

@@ -269,13 +269,18 @@ namespace Dornedex.DataScanner.WinForm
 					updateSiteItemsTag (h, x);
 				}
 
-                // With a single choice the site is taken without user input and the dialog closes.
-                if (lvSite.Items.Count == 1)
-				{
-                    lvSite.Items[0].Selected = true;
-                    GetSelectedItem();
-					Close();
-				}
+                // With a single choice the site is taken without user input and the dialog closes,
+                // on the dialog's own thread. BeginInvoke posts there even while the dialog is
+                // still loading, when Invoke may run the call in place; EndInvoke waits for it.
+                this.EndInvoke(this.BeginInvoke(new MethodInvoker(delegate
+                {
+                    if (lvSite.Items.Count == 1)
+                    {
+                        lvSite.Items[0].Selected = true;
+                        GetSelectedItem();
+                        Close();
+                    }
+                })));
 			}
 			catch (Exception ex)
 			{
@@ -319,8 +324,7 @@ namespace Dornedex.DataScanner.WinForm
             {
                 Hashtable h = (Hashtable)lvSite.SelectedItems[0].Tag;
                 this.usaId = (int)h["usaid"];
-                if (h.ContainsKey("ugaid"))
-					this.ugaId = (int)h["ugaid"];
+                this.ugaId = h.ContainsKey("ugaid") ? (int)h["ugaid"] : 0;
 
 				// A usaId of 0 or less leaves SiteId at -1, which is reported as a failure below.
 				if (usaId > 0)

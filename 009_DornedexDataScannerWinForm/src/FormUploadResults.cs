@@ -47,8 +47,9 @@ namespace Dornedex.DataScanner.WinForm
 
 		public bool InProgress
 		{
-			// False before the upload thread has been created as well as after it ends.
-			get { return ((uploadThread != null) ? uploadThread.IsAlive : false); }
+			// False before the upload thread has been created as well as after it and the
+			// thread that shows its progress end.
+			get { return ((uploadThread != null) ? uploadThread.IsAlive || uiThread.IsAlive : false); }
 		}
 
 		public DataTable ResultTable
@@ -140,24 +141,30 @@ namespace Dornedex.DataScanner.WinForm
 			progressBar.Minimum = 0;
 			progressBar.Maximum = documents.Count;
 			progressBar.Value = 0;
-			uiThread = new Thread(new ThreadStart(updateUI));
-			uiThread.Priority = ThreadPriority.Highest;
-			uiThread.Start();
 			uploadThread = new Thread(new ThreadStart(uploadAllRecords));
 			uploadThread.Priority = ThreadPriority.Highest;
 			uploadThread.Start();
+			uiThread = new Thread(new ThreadStart(updateUI));
+			uiThread.Priority = ThreadPriority.Highest;
+			uiThread.Start();
 		}
 
 		private void updateUI()
 		{
-			this.Text = "Please wait ...";
+			// The controls are changed on the form's own thread, which the caller keeps pumping.
+			// BeginInvoke posts there even while the form is still loading, when Invoke may run
+			// the call in place; EndInvoke waits for it.
+			this.EndInvoke(this.BeginInvoke(new MethodInvoker(delegate { this.Text = "Please wait ..."; })));
 			// Runs until the upload thread finishes, so it stops by itself whether the upload
 			// succeeds or fails.
 			while ((uploadThread != null) && (uploadThread.IsAlive))
 			{
-				progressBar.Value = cntProcessed;
-				lblProcessed.Text = "Saving results to DataDirector.";
-				Application.DoEvents();
+				this.EndInvoke(this.BeginInvoke(new MethodInvoker(delegate
+				{
+					progressBar.Value = cntProcessed;
+					lblProcessed.Text = "Saving results to DataDirector.";
+				})));
+				Thread.Sleep(20);
 			}
 		}
 
@@ -201,7 +208,7 @@ namespace Dornedex.DataScanner.WinForm
 					 // ErrorMessage.
 					 resultTable = new DataTable();
 					 cntSucceeded = 0;
-					 this.Hide();
+					 this.EndInvoke(this.BeginInvoke(new MethodInvoker(this.Hide)));
 					 // The timeout case is recognised only by the text "timed-out" in the
 					 // exception message, and only it gets the advice to raise the timeout
 					 // setting.
@@ -219,7 +226,7 @@ namespace Dornedex.DataScanner.WinForm
 			catch (Exception ex) {
 				resultTable = new DataTable();
 				cntSucceeded = 0;
-				this.Hide();
+				this.EndInvoke(this.BeginInvoke(new MethodInvoker(this.Hide)));
 				errorMessage = ex.Message;
 				logError(ex, "UploadAllRecords Exception");
 			}

@@ -232,14 +232,12 @@ namespace Dornedex.Utility
 					this.progressBar.Value = this.progressBar.Maximum = 1;
 				}
 
-				FileStream stream = new FileStream(this.filePath, FileMode.Create);
-				BinaryWriter writer = new BinaryWriter(stream);
-
-				for(int i = 0; i < dataDownloaded.Length; i++)
-					writer.Write(dataDownloaded[i]);
-
-				writer.Close();
-				stream.Close();
+				using(FileStream stream = new FileStream(this.filePath, FileMode.Create))
+				using(BinaryWriter writer = new BinaryWriter(stream))
+				{
+					for(int i = 0; i < dataDownloaded.Length; i++)
+						writer.Write(dataDownloaded[i]);
+				}
 			}
 			catch(Exception ex)
 			{
@@ -291,13 +289,14 @@ namespace Dornedex.Utility
 		}
 
 		/// <summary>
-		/// prohibit exit by clicking "Close" button
+		/// prohibit exit by clicking "Close" button while the download shows; the form closes
+		/// itself once it is hidden or the download is cancelled
 		/// </summary>
 		/// <param name="sender">event source</param>
 		/// <param name="e">event args</param>
 		private void AsyncWebDownloadForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			e.Cancel = true;
+			e.Cancel = this.Visible && this.downloadTread != null;
 		}
 
   /// <summary>

@@ -21,7 +21,7 @@ namespace Dornedex.Utility
 				string[] exceptionConfig = exceptionMap.Split(',');
 				foreach(string map in exceptionConfig)
 				{
-					exceptionList.Add(map.Trim(), map.Trim());
+					exceptionList[map.Trim()] = map.Trim();
 				}
 			}
 			catch{}
@@ -78,6 +78,7 @@ namespace Dornedex.Utility
 					}
 				}
 			}
+			reader.Close();
 
 			//删除目标文件
 			File.Delete(sourceFile);

@@ -63,10 +63,13 @@ namespace Dornedex.Utility
       {
 				//判断是日期还是数字
 				Regex rgFormatDateTime=new Regex(@"^[0-9]+(/|-)[0-9]+(/|-)[0-9]+$");  
-				isDateTime= rgFormatDateTime.IsMatch(str1) && rgFormatDateTime.IsMatch(str2);  
+				// Text that matches a pattern but does not parse is compared as text.
+				DateTime date;
+				float number;
+				isDateTime= rgFormatDateTime.IsMatch(str1) && rgFormatDateTime.IsMatch(str2) && DateTime.TryParse(str1, out date) && DateTime.TryParse(str2, out date);  
 
 				Regex rgFormatNum=new Regex(@"^[.0-9]+$");  
-				isNum= rgFormatNum.IsMatch(str1) && rgFormatNum.IsMatch(str2);  
+				isNum= rgFormatNum.IsMatch(str1) && rgFormatNum.IsMatch(str2) && float.TryParse(str1, out number) && float.TryParse(str2, out number);  
 
 				//以数值方式排序，升序
 				if(sortOrder == SortOrder.Ascending)

@@ -147,20 +147,20 @@ namespace Dornedex.Utility
 						content = tempContent;
 					}
 				}
+				// The response is closed once read, before the file is written, so a failure
+				// below does not keep the connection.
+				uriResponse.Close();
 			
 				// FileMode.Create replaces any existing file at this path.
-				FileStream fileStream = new FileStream(filePath, FileMode.Create);
-				BinaryWriter wr = new BinaryWriter(fileStream);
-
-				// Write bytes to binary writer
-				for (int i = 0; i < content.Length; i++)
+				using (FileStream fileStream = new FileStream(filePath, FileMode.Create))
+				using (BinaryWriter wr = new BinaryWriter(fileStream))
 				{
-					wr.Write(content[i]);
+					// Write bytes to binary writer
+					for (int i = 0; i < content.Length; i++)
+					{
+						wr.Write(content[i]);
+					}
 				}
-			
-				wr.Close();
-				fileStream.Close();			
-				uriResponse.Close();
 			
 				webRequest = null;
 			

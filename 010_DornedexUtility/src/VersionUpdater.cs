@@ -220,6 +220,8 @@ namespace Dornedex.Utility
 					//删除临时文件
 					File.Delete(filename);
 				}
+				else
+					throw new WebException(Download.ErrorMessage);
 			}
 
 			if(this.compareVersion(rc.version, beta.version))
@@ -259,14 +261,16 @@ namespace Dornedex.Utility
 			//最大编译版本的位数
 			int num = Math.Max(version1NumArr.Length, version2NumArr.Length);
 
+			// Each number takes a place of base 65536, the range of a version number, so a number
+			// of 10 or more does not spill into the next place.
 			//计算前一个版本号的数值
 			double sum1 = 0, sum2 = 0;
 			for(int i = 0; i < version1NumArr.Length; i++)
-				sum1 += Convert.ToInt32(version1NumArr[version1NumArr.Length - i - 1]) * Math.Pow(10, i + (num - version1NumArr.Length));
+				sum1 += Convert.ToInt32(version1NumArr[version1NumArr.Length - i - 1]) * Math.Pow(65536, i + (num - version1NumArr.Length));
 
 			//计算当前获得的版本号的数值
 			for(int i = 0; i < version2NumArr.Length; i++)
-				sum2 += Convert.ToInt32(version2NumArr[version2NumArr.Length - i - 1]) * Math.Pow(10, i + (num - version2NumArr.Length));			
+				sum2 += Convert.ToInt32(version2NumArr[version2NumArr.Length - i - 1]) * Math.Pow(65536, i + (num - version2NumArr.Length));			
 
 			return sum2 > sum1;
 		}

@@ -113,8 +113,10 @@ namespace DataScanner
 							wyUpdate.StartInfo.Arguments = "/skipinfo"; // Avoids checking for updates twice
 							wyUpdate.Start();
 							
-							// Wait for packager to finish
-							wyUpdate.WaitForExit();
+							// DataScanner closes, as promised, so the updater can replace its files
+							frmSplash.Dispose();
+							_mutex.ReleaseMutex();
+							return;
 						}
 						break;
 				}
@@ -131,8 +133,8 @@ namespace DataScanner
 			{	// Catch unexpected exceptions and exit gracefully
 				MessageBox.Show(exc.Message, "Unexpected Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
 			}
-			// Released after the main window closes so another copy can start; an early return
-			// above never acquired it.
+			// Released after the main window closes so another copy can start; the return on a
+			// timeout above never acquired it.
 			_mutex.ReleaseMutex();
 		}
 

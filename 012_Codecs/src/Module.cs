@@ -806,7 +806,7 @@ internal partial class Module
          if ((new_format & 0xff00) != 0x800)
             return(-1);
 
-         if (((new_format & 0x70) == 0x80) && ((new_format & 0x10000) == 0x10000))
+         if (((new_format & 0xf0) == 0x80) && ((new_format & 0x10000) == 0x10000))
          {
             *(short *)(p + 42) = 32;
          }
@@ -969,7 +969,7 @@ internal partial class Module
    {
       uint format = *(uint *)((byte *)img + 20);
       int width  = *(int *)((byte *)img + 32);
-      uint alpha = format & 0x70;
+      uint alpha = format & 0xf0;
       int swap_order = ~((int)format >> 16) & 1;
       int i;
 
@@ -1306,7 +1306,7 @@ internal partial class Module
          return -408;
       }
 
-      FileHandle = pDispatch.pRedirects.Open(pDispatch.pszFile, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Write );
+      FileHandle = pDispatch.pRedirects.Open(pDispatch.pszFile, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite, System.IO.FileShare.Write );
       if(FileHandle == null)
       {
          return(-14);
@@ -1949,6 +1949,7 @@ internal partial class Module
       redirect = (SAVEDISPATCH)((GCHandle)new IntPtr(*(int *)(p + 16))).Target;
       if(redirect.pRedirects.Write(stream, new IntPtr(colormap), ((int)length) ) != length)
       {
+         delete((void *)colormap);
          return(-5);
       }
       

@@ -34,11 +34,14 @@ namespace System.Management
 		public void Dispose() { objects.Clear(); }
 	}
 
-	public class ManagementClass
+	public class ManagementClass : IDisposable
 	{
 		private readonly string className;
 
 		public ManagementClass(string className) { this.className = className; }
+
+		/// <summary>Holds nothing to release; the collections it hands out are disposed apart.</summary>
+		public void Dispose() { }
 
 		public ManagementObjectCollection GetInstances()
 		{

@@ -54,10 +54,10 @@ namespace Dornedex.Core.Diagnostics
 		{
 			machine = new LocalMachineConfiguration();
 
-			procMoc = new ManagementClass("Win32_Processor").GetInstances();
-			memMoc = new ManagementClass("Win32_PhysicalMemory").GetInstances();
-			netMoc = new ManagementClass("Win32_NetworkAdapter").GetInstances();
-			diskMoc = new ManagementClass("Win32_LogicalDisk").GetInstances();
+			using (ManagementClass procClass = new ManagementClass("Win32_Processor")) procMoc = procClass.GetInstances();
+			using (ManagementClass memClass = new ManagementClass("Win32_PhysicalMemory")) memMoc = memClass.GetInstances();
+			using (ManagementClass netClass = new ManagementClass("Win32_NetworkAdapter")) netMoc = netClass.GetInstances();
+			using (ManagementClass diskClass = new ManagementClass("Win32_LogicalDisk")) diskMoc = diskClass.GetInstances();
 		}
 
 		/// <summary>

@@ -75,6 +75,8 @@ namespace Dornedex.Core.WinForm
 			set
 			{
 				image = value;
+				// The display panel and the aspect ratio follow the new image, as with Load.
+				if (image != null) load();
 			}
 		}
 
@@ -88,6 +90,7 @@ namespace Dornedex.Core.WinForm
 			set
 			{
 				padding = value;
+				picPanel.Location = new Point(padding, padding);
 			}
 		}
 
@@ -222,7 +225,7 @@ namespace Dornedex.Core.WinForm
 				if (this.Size.Height > 0 && this.Size.Width > 0)
 				{
 					// Unless it needs to shrink, keep the original size of the image.
-					if (image.Height > preferredSize.Height || image.Width > preferredSize.Width)
+					if (image.Height > maxSize.Height || image.Width > maxSize.Width)
 					{
 						// If the height concern.
 						if (preferredSize.Width / preferredSize.Height > aspectRatio)

@@ -43,6 +43,7 @@ namespace Dornedex.Core.WinForm
 				image = value;
 				// Clearing the cache forces a rescale on the next paint. Resizing does not clear
 				// it, so the old bitmap is stretched.
+				if (bitmap != null) bitmap.Dispose();
 				bitmap = null;
 				Invalidate();
 			}
@@ -63,7 +64,8 @@ namespace Dornedex.Core.WinForm
 			// If no image set
 			if (image == null)
 			{
-				e.Graphics.FillRectangle(new SolidBrush(BackColor), pictureBoxSize);
+				using (SolidBrush brush = new SolidBrush(BackColor))
+					e.Graphics.FillRectangle(brush, pictureBoxSize);
 			}
 			else
 			{
