@@ -272,9 +272,10 @@ namespace Dornedex.Utility
 			download.DownloadUrl = this.url;
 			download.WebProxy = this.webProxy;
 			// The download thread hands each callback to the form's own thread and waits for it:
-			// the controls may only be used on the thread that made them.
-			download.CompleteCallback += delegate(byte[] data) { this.Invoke(new Dornedex.Utility.DownloadCompleteHandler(this.downloadProgressCallback), new object[] { data }); };
-			download.ProgressCallback += delegate(int bytesSoFar, int totalBytes) { this.Invoke(new Dornedex.Utility.DownloadProgressHandler(this.downloadProgressCallback), new object[] { bytesSoFar, totalBytes }); };
+			// the controls may only be used on the thread that made them. BeginInvoke posts there
+			// even while the form is still loading, when Invoke may run the call in place.
+			download.CompleteCallback += delegate(byte[] data) { this.EndInvoke(this.BeginInvoke(new Dornedex.Utility.DownloadCompleteHandler(this.downloadProgressCallback), new object[] { data })); };
+			download.ProgressCallback += delegate(int bytesSoFar, int totalBytes) { this.EndInvoke(this.BeginInvoke(new Dornedex.Utility.DownloadProgressHandler(this.downloadProgressCallback), new object[] { bytesSoFar, totalBytes })); };
 			downloadTread = new Thread(new ThreadStart(download.Download));
 			downloadTread.Start();
 		}
