@@ -82,7 +82,7 @@ namespace Dornedex.DataScanner.WebService
 				// default UTF-8 encoding without a byte order mark; "café" is 4 characters but 5
 				// bytes.
 				request.ContentLength = Encoding.UTF8.GetByteCount(soapEnv);
-				request.Headers.Add("SOAPAction", action);
+				request.Headers.Add(action);
 				// Sending back the cookie from the previous reply lets the server keep the same
 				// session across calls.
 				if (token.Cookie != null)
