@@ -14,4 +14,4 @@ fi
 export DATASCANNER_FEEDER="${DATASCANNER_FEEDER:-$run/feeder}"
 mono $server serve 8080 "$run/server" & server_pid=$!
 trap 'kill $server_pid 2>/dev/null' EXIT
-cd 011_DataScanner/bin/Debug && mono DataScanner.exe
+cd DataScanner/bin/Debug && mono DataScanner.exe

@@ -1,7 +1,7 @@
 // Stand-in for the LEADTOOLS imaging host (Leadtools.Kernel), which loads filter plug-ins such as
-// the PDF codec in 012_Codecs and calls them with its dispatch objects. Only the members the codec
-// uses are here, written from its calls. The host's licence check holds no unlock and no key: every
-// feature reports locked.
+// the PDF codec in Leadtools.Codecs.Pdf and calls them with its dispatch objects. Only the members
+// the codec uses are here, written from its calls. The host's licence check holds no unlock and no
+// key: every feature reports locked.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
