@@ -1195,7 +1195,7 @@ internal partial class Module
       }
    }
 
-   public static unsafe LOADDISPATCH GetLoadDispatch ( bb * pHandle ) 
+   public static unsafe LOADDISPATCH GetLoadDispatch ( LoadDispatchRoot * pHandle ) 
    {
       IntPtr iPtr = new IntPtr(*(int *)pHandle);
       System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)iPtr;
@@ -1333,7 +1333,7 @@ internal partial class Module
       return(1);
    }
 
-   public static unsafe bb * SetLoadDispatch ( bb * pHandle, LOADDISPATCH dispatch ) 
+   public static unsafe LoadDispatchRoot * SetLoadDispatch ( LoadDispatchRoot * pHandle, LOADDISPATCH dispatch ) 
    {
       IntPtr iPtr = new IntPtr(*(int *)pHandle);
       System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)iPtr;
@@ -1341,7 +1341,7 @@ internal partial class Module
       return(pHandle);
    }
 
-   public static unsafe SolveTec.GCHandleClass GetHandleClass ( d * pHandle ) 
+   public static unsafe SolveTec.GCHandleClass GetHandleClass ( SolveTec.GCHandleWrapper * pHandle ) 
    {
       IntPtr iPtr = new IntPtr(*(int *)pHandle);
       System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)iPtr;
@@ -1359,7 +1359,7 @@ internal partial class Module
       }
    }
   
-   public static unsafe void ReleaseHandleWrapper ( d * pHandle ) 
+   public static unsafe void ReleaseHandleWrapper ( SolveTec.GCHandleWrapper * pHandle ) 
    {
       IntPtr iPtr = new IntPtr(*(int *)pHandle);
       System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)iPtr;
@@ -1456,7 +1456,7 @@ internal partial class Module
       switch(dispatch.nFormat)
       {
       case 146 :
-         nBits = GetSaveDispatch((da *)thisObject).nBits;
+         nBits = GetSaveDispatch((SaveDispatchRoot *)thisObject).nBits;
          switch(nBits)
          {
             case 1 :
@@ -1473,25 +1473,25 @@ internal partial class Module
          break;
 
       case 147 :
-         if ( GetSaveDispatch((da *)thisObject).nBits != 1 ) 
+         if ( GetSaveDispatch((SaveDispatchRoot *)thisObject).nBits != 1 ) 
             return -13;
          *(int *)(p + 36) = 1;
          break;
 
       case 148 :
-         if ( GetSaveDispatch((da *)thisObject).nBits != 1 ) 
+         if ( GetSaveDispatch((SaveDispatchRoot *)thisObject).nBits != 1 ) 
             return -13;
          *(int *)(p + 36) = 2;
          break;
 
       case 149 :
-         if ( GetSaveDispatch((da *)thisObject).nBits != 1 ) 
+         if ( GetSaveDispatch((SaveDispatchRoot *)thisObject).nBits != 1 ) 
             return -13;
          *(int *)(p + 36) = 3;
          break;
 
       case 150 :
-         nBits = GetSaveDispatch((da *)thisObject).nBits;
+         nBits = GetSaveDispatch((SaveDispatchRoot *)thisObject).nBits;
          switch(nBits)
          {
          case 8 :
@@ -1506,7 +1506,7 @@ internal partial class Module
          break;
 
       case 151 :
-         nBits = GetSaveDispatch((da *)thisObject).nBits;
+         nBits = GetSaveDispatch((SaveDispatchRoot *)thisObject).nBits;
          switch(nBits)
          {
          case 8 :
@@ -1521,7 +1521,7 @@ internal partial class Module
          break;
 
       case 152 :
-         nBits = GetSaveDispatch((da *)thisObject).nBits;
+         nBits = GetSaveDispatch((SaveDispatchRoot *)thisObject).nBits;
          switch(nBits)
          {
          case 8 :
@@ -1536,7 +1536,7 @@ internal partial class Module
          break;
 
       case 179 :
-         nBits = GetSaveDispatch((da *)thisObject).nBits;
+         nBits = GetSaveDispatch((SaveDispatchRoot *)thisObject).nBits;
          switch(nBits)
          {
          case 1 :
@@ -1553,7 +1553,7 @@ internal partial class Module
          break;
 
       case 188 :
-         if ( GetSaveDispatch((da *)thisObject).nBits != 1 ) 
+         if ( GetSaveDispatch((SaveDispatchRoot *)thisObject).nBits != 1 ) 
             return -13;
          *(int *)(p + 36) = 8;
          break;
@@ -1597,8 +1597,8 @@ internal partial class Module
       {
          for(j = (uint)lengthIn; j != 0; j--)
          {
-            d2 = ( * (sbyte *) fromData );
-            fromData = (sbyte *)fromData + 1;
+            d2 = ( * fromData );
+            fromData = fromData + 1;
             switch((byte) d2)
             {
                case 40 :
@@ -1614,7 +1614,7 @@ internal partial class Module
       uint uTotalSize = ((uint)(lengthIn + iSpecialCharFound));
       * (int *) lengthOut = (int)uTotalSize;
       fromData = (sbyte *) instr ;
-      d = (sbyte *)(toData = (sbyte *)malloc(uTotalSize+1));
+      d = (toData = (sbyte *)malloc(uTotalSize+1));
       if(toData == ((sbyte *)0))
          return(null) ;
 
@@ -1622,29 +1622,29 @@ internal partial class Module
       {
          for(j = (uint)lengthIn; j != 0; j--)
          {
-            dd = ( * (sbyte *) fromData );
-            fromData = (sbyte *)fromData + 1;
+            dd = ( * fromData );
+            fromData = fromData + 1;
             switch((byte) dd)
             {
                case 92 :
                case 40 :
                case 41 :
                   (*d) = (sbyte)'\\';
-                  d = (sbyte *)d + 1;
+                  d = d + 1;
                   (*d) = (sbyte) dd;
-                  d = (sbyte *)d + 1;
+                  d = d + 1;
                   break;
 
                case 13 :
                   (*d) = (sbyte)'\\';
-                  d = (sbyte *)d + 1;
+                  d = d + 1;
                   (*d) = (sbyte)'r';
-                  d = (sbyte *)d + 1;
+                  d = d + 1;
                   break;
 
                default:
                   (*d) = dd;
-                  d = (sbyte *)d + 1;
+                  d = d + 1;
                   break;
             }
          }
@@ -1807,15 +1807,15 @@ internal partial class Module
       switch(*(int *)((byte *)thisObject + 36))
       {
       case 0 :
-         return(( vd ( (LRasPdfWriter *)thisObject, (int *)pSize, (int)nObj, (int)nGen))) ;
+         return vd ( thisObject , pSize , nObj , nGen );
 
       case 1 :
       case 2 :
       case 3 :
-         return(( vg ( (LRasPdfWriter *)thisObject, (int *)pSize, (int)nObj, (int)nGen) )) ;
+         return vg ( thisObject , pSize , nObj , nGen );
 
       case 4 :
-         return(( vi ( (LRasPdfWriter *)thisObject, (int *)pSize, (int)nObj, (int)nGen) )) ;
+         return vi ( thisObject , pSize , nObj , nGen );
 
       case 5 :
          break ;
@@ -1824,10 +1824,10 @@ internal partial class Module
          break ;
 
       case 7 :
-         return ( vj ( (LRasPdfWriter *)thisObject, (int *)pSize, (int)nObj, (int)nGen ));
+         return vj ( thisObject , pSize , nObj , nGen );
 
       case 8 :
-         return(( vh ( (LRasPdfWriter *)thisObject, (int *)pSize, (int)nObj, (int)nGen) )) ;
+         return vh ( thisObject , pSize , nObj , nGen );
       }
 
       return(1);
@@ -1838,15 +1838,15 @@ internal partial class Module
       switch(*(int *)((byte *)thisObject + 36))
       {
       case 0 :
-         return(( vk ( (LRasPdfWriter *)thisObject, (int *)pSize, (int)nObj, (int)nGen))) ;
+         return vk ( thisObject , pSize , nObj , nGen );
 
       case 1 :
       case 2 :
       case 3 :
-         return(( vl ( (LRasPdfWriter *)thisObject, (int *)pSize, (int)nObj, (int)nGen) )) ;
+         return vl ( thisObject , pSize , nObj , nGen );
 
       case 4 :
-         return(( vn ( (LRasPdfWriter *)thisObject, (int *)pSize, (int)nObj, (int)nGen) )) ;
+         return vn ( thisObject , pSize , nObj , nGen );
 
       case 5 :
          break ;
@@ -1855,10 +1855,10 @@ internal partial class Module
          break ;
 
       case 7 :
-         return ( vo ( (LRasPdfWriter *)thisObject, (int *)pSize, (int)nObj, (int)nGen ));
+         return vo ( thisObject , pSize , nObj , nGen );
 
       case 8 :
-         return(( vm ( (LRasPdfWriter *)thisObject, (int *)pSize, (int)nObj, (int)nGen) )) ;
+         return vm ( thisObject , pSize , nObj , nGen );
       }
 
       return(1);
@@ -1919,7 +1919,7 @@ internal partial class Module
          colormap[4] = 255;
          colormap[5] = 255;
       }
-      else if((GetSaveDispatch((da *)thisObject).nBits == 1) && ((nFilter == 7) || (nFilter == 0)))
+      else if((GetSaveDispatch((SaveDispatchRoot *)thisObject).nBits == 1) && ((nFilter == 7) || (nFilter == 0)))
       {
          colormap[0] = 255;
          colormap[1] = 255;
@@ -2197,7 +2197,7 @@ internal partial class Module
 	   return(1);
    }
 
-   public static unsafe void ReleaseStreamHandle ( cz * pHandle ) 
+   public static unsafe void ReleaseStreamHandle ( StreamRoot * pHandle ) 
    {
       IntPtr iPtr = new IntPtr(*(int *)pHandle);
       System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)iPtr;
@@ -2205,7 +2205,7 @@ internal partial class Module
       *(int *)pHandle = 0;
    }
 
-   public static unsafe cz * SetStream ( cz * b, System.IO.Stream t ) 
+   public static unsafe StreamRoot * SetStream ( StreamRoot * b, System.IO.Stream t ) 
    {
       IntPtr iPtr = new IntPtr(*(int *)b);
       System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)iPtr;
@@ -2213,7 +2213,7 @@ internal partial class Module
       return (b);
    }
 
-   public static unsafe cz * SetStream ( cz * b, cz * r ) 
+   public static unsafe StreamRoot * SetStream ( StreamRoot * b, StreamRoot * r ) 
    {
       IntPtr istream = new IntPtr(*(int *)r);
       System.Runtime.InteropServices.GCHandle streamHandle = (System.Runtime.InteropServices.GCHandle)istream;
@@ -2225,14 +2225,14 @@ internal partial class Module
       return (b);
    }
 
-   public static unsafe System.IO.Stream GetStream ( cz * b ) 
+   public static unsafe System.IO.Stream GetStream ( StreamRoot * b ) 
    {
       IntPtr iPtr = new IntPtr(*(int *)b);
       System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)iPtr;
       return (System.IO.Stream)h.Target;
    }
 
-   public static unsafe void ReleaseDispatchHandle ( da * pHandle ) 
+   public static unsafe void ReleaseDispatchHandle ( SaveDispatchRoot * pHandle ) 
    {
       IntPtr iPtr = new IntPtr(*(int *)pHandle);
       System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)iPtr;
@@ -2240,7 +2240,7 @@ internal partial class Module
       *(int *)pHandle = 0;
    }
 
-   public static unsafe da * CopySaveDispatch ( da * b, da * r ) 
+   public static unsafe SaveDispatchRoot * CopySaveDispatch ( SaveDispatchRoot * b, SaveDispatchRoot * r ) 
    {
       IntPtr istream = new IntPtr(*(int *)r);
       System.Runtime.InteropServices.GCHandle streamHandle = (System.Runtime.InteropServices.GCHandle)istream;
@@ -2252,14 +2252,14 @@ internal partial class Module
       return (b);
    }
 
-   public static unsafe SAVEDISPATCH GetSaveDispatch ( da * b ) 
+   public static unsafe SAVEDISPATCH GetSaveDispatch ( SaveDispatchRoot * b ) 
    {
       IntPtr iPtr = new IntPtr(*(int *)b);
       System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)iPtr;
       return (SAVEDISPATCH)h.Target;
    }
 
-   public static unsafe void ReleaseBitmapHandle ( db * pHandle ) 
+   public static unsafe void ReleaseBitmapHandle ( BitmapRoot * pHandle ) 
    {
       IntPtr iPtr = new IntPtr(*(int *)pHandle);
       System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)iPtr;
@@ -2267,14 +2267,14 @@ internal partial class Module
       *(int *)pHandle = 0;
    }
 
-   public static unsafe BitmapHandle GetBitmap ( db * b ) 
+   public static unsafe BitmapHandle GetBitmap ( BitmapRoot * b ) 
    {
       IntPtr iPtr = new IntPtr(*(int *)b);
       System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)iPtr;
       return (BitmapHandle)h.Target;
    }
 
-   public static unsafe void ReleaseHandle ( dc * pHandle ) 
+   public static unsafe void ReleaseHandle ( ObjectRoot * pHandle ) 
    {
       IntPtr iPtr = new IntPtr(*(int *)pHandle);
       System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)iPtr;

@@ -34,12 +34,13 @@ internal struct _LEAD_PS_DOCUMENT_STRUCTURE { }
 internal struct _OVERLAPPED { }
 internal struct _SECURITY_ATTRIBUTES { }
 internal struct _iobuf { }
-internal struct bb { }
-internal struct cz { }
-internal struct d { }
-internal struct da { }
-internal struct db { }
-internal struct dc { }
+// Slots that hold a GCHandle to a managed object: the load or save dispatch, the stream, the
+// bitmap, or any object.
+internal struct LoadDispatchRoot { }
+internal struct StreamRoot { }
+internal struct SaveDispatchRoot { }
+internal struct BitmapRoot { }
+internal struct ObjectRoot { }
 internal struct rc4_key { }
 internal struct tagLOGPALETTE { }
 internal struct DictEntry { }
