@@ -12,29 +12,29 @@ namespace Dornedex.DataScanner.ImageProcessing
 	{
 		public static Point GetCentroid(Point[] points)
 		{
-			double minDistance = 0;
-			double minDistanceSquared = 0;
+			double distanceSum = 0;
+			double minDistanceSum = 0;
 			Point minPoint = new Point();
 			for(int i = 0; i < points.Length; i++)
 			{
-				minDistance = 0;
+				distanceSum = 0;
 				for(int j = 0; j < points.Length; j++)
 				{
 					// Duplicate points add zero anyway, so skipping equal points changes nothing
 					// in the sum.
 					if(!Equals(points[i], points[j]))
-						minDistance += EuclideanDistanceSquared(points[i], points[j]);
+						distanceSum += EuclideanDistanceSquared(points[i], points[j]);
 				}
 				// The first point seeds the minimum; ties keep the earlier point. An empty array
 				// returns (0,0).
 				if(i == 0)
 				{
-					minDistanceSquared = minDistance;
+					minDistanceSum = distanceSum;
 					minPoint = points[i];
 				}
-				else if(minDistance < minDistanceSquared)
+				else if(distanceSum < minDistanceSum)
 				{
-					minDistanceSquared = minDistance;
+					minDistanceSum = distanceSum;
 					minPoint = points[i];
 				}
 			}

@@ -128,9 +128,9 @@ namespace Dornedex.DataScanner.ImageProcessing
 		public void ProcessImage(object pageNumber)
 		{
 			// The page number arrives boxed as an object so the method can run as a thread start.
-			int p = Convert.ToInt32(pageNumber.ToString());
+			int page = Convert.ToInt32(pageNumber.ToString());
 			AnswerSheet sheet = getNewEmptySheet();
-			string imageFile = System.IO.Path.Combine(config.DataPath, p +
+			string imageFile = System.IO.Path.Combine(config.DataPath, page +
 				ConfigurationSettings.AppSettings["ImageFileTemplate"]);
 			try
 			{
@@ -165,7 +165,7 @@ namespace Dornedex.DataScanner.ImageProcessing
 				GC.Collect();
 				// Runs even after an error, so every page gets one callback. It throws if no
 				// handler is attached.
-				progress(p, sheet);
+				progress(page, sheet);
 			}
 		}
 
@@ -208,7 +208,6 @@ namespace Dornedex.DataScanner.ImageProcessing
 				// Only FormatException is caught here; any other error reaches the caller's catch.
 				Omr omr = new Omr(normalizedImage, markedThreshold, unmarkedThreshold);
 				result = runOmr(omr);
-				omr = null;
 			}
 			catch(FormatException fe)
 			{
@@ -219,27 +218,27 @@ namespace Dornedex.DataScanner.ImageProcessing
 
 		private AnswerSheet runOmr(Omr omr)
 		{
-			ScanZone[] n; //temporary zone definition
+			ScanZone[] zones;
 			AnswerSheet result = new AnswerSheet();
 
 			#region Preparation & first pass of OMR
 
-			n = (ScanZone[])zoneDef["period"];
+			zones = (ScanZone[])zoneDef["period"];
 			// Period and version are read from the first zone of their list only.
-			result.Period = omr.Scan(n[0]).Trim();
+			result.Period = omr.Scan(zones[0]).Trim();
 
-			n = (ScanZone[])zoneDef["version"];
-			result.Version = omr.Scan(n[0]).Trim();
+			zones = (ScanZone[])zoneDef["version"];
+			result.Version = omr.Scan(zones[0]).Trim();
 
 			StringBuilder strBuild = new StringBuilder();
-			n = (ScanZone[])zoneDef["teacherId"];
-			for(int i = 0; i < n.Length; i++)
-				strBuild.Append(omr.Scan(n[i]));
+			zones = (ScanZone[])zoneDef["teacherId"];
+			for(int i = 0; i < zones.Length; i++)
+				strBuild.Append(omr.Scan(zones[i]));
 			result.TeacherId = strBuild.ToString().Trim();
 			strBuild.Remove(0, strBuild.Length);
-			n = (ScanZone[])zoneDef["localStudentId"];
-			for(int i = 0; i < n.Length; i++)
-				strBuild.Append(omr.Scan(n[i]));
+			zones = (ScanZone[])zoneDef["localStudentId"];
+			for(int i = 0; i < zones.Length; i++)
+				strBuild.Append(omr.Scan(zones[i]));
 			result.LocalStudentId = strBuild.ToString().Trim();
 
 			#endregion
@@ -247,34 +246,32 @@ namespace Dornedex.DataScanner.ImageProcessing
 			#region Identify block & bubble based answers
 
 			#region Selected answer
-			n = (ScanZone[])zoneDef["answer"];
-			string[] answer = new string[n.Length];
-			for(int i = 0; i < n.Length; i++)
+			zones = (ScanZone[])zoneDef["answer"];
+			string[] answer = new string[zones.Length];
+			for(int i = 0; i < zones.Length; i++)
 			{
-				if(n[i].BubbleType == ScanZone.enumBubbleType.Block)
+				if(zones[i].BubbleType == ScanZone.enumBubbleType.Block)
 				{
 					strBuild.Remove(0, strBuild.Length);
-					int x0 = n[i].X;
+					int x0 = zones[i].X;
 					// A block zone is split into BlockLength equal columns, each read as its own
 					// zone. Integer division drops leftover width. Example: width 100 with 3
 					// blocks gives 33-pixel columns.
-					int w0 = n[i].Width / n[i].BlockLength;
+					int w0 = zones[i].Width / zones[i].BlockLength;
 
-					for(int j = 0; j < n[i].BlockLength; j++)
+					for(int j = 0; j < zones[i].BlockLength; j++)
 					{
-						ScanZone m = new ScanZone();
-						// This copy is independent only if ScanZone is a struct; the new ScanZone
-						// above is discarded by this assignment.
-						m = n[i];
-						m.X = x0 + (w0 * j);
-						m.Width = w0;
-						strBuild.Append(omr.Scan(m));
+						// This copy is independent only because ScanZone is a struct.
+						ScanZone column = zones[i];
+						column.X = x0 + (w0 * j);
+						column.Width = w0;
+						strBuild.Append(omr.Scan(column));
 					}
 					answer[i] = strBuild.ToString();
 				}
 				else
 				{
-					answer[i] = omr.Scan(n[i]).ToString();
+					answer[i] = omr.Scan(zones[i]);
 				}
 			}
 			result.Answers = answer;

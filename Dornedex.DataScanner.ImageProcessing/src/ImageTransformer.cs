@@ -259,7 +259,7 @@ namespace Dornedex.DataScanner.ImageProcessing
 		{
 			// The angle is in degrees as GDI+ RotateAt expects. If Y is equal the divisor is zero,
 			// and Atan of infinity gives ±90 degrees.
-			return (float)(Math.Atan((double)(((double)pt2.X - (double)pt1.X)/((double)pt2.Y - (double)pt1.Y))) * 180 / Math.PI);
+			return (float)(Math.Atan((double)(pt2.X - pt1.X) / (pt2.Y - pt1.Y)) * 180 / Math.PI);
 		}
 
 		/// <summary>
@@ -278,9 +278,9 @@ namespace Dornedex.DataScanner.ImageProcessing
 		{
 			float[] result = new float[2];
 			//horizontal scaling factor = (p2.X - p0.X) / (s2.X - s0.X)
-			result[0] = ((float)refPoints[2].X - (float)refPoints[0].X)/((float)regMarks[2].X - (float)regMarks[0].X);
+			result[0] = (float)(refPoints[2].X - refPoints[0].X) / (regMarks[2].X - regMarks[0].X);
 			//vertical scaling factor = (p3.Y - p0.Y) / (s3.Y - s0.Y)
-			result[1] = ((float)refPoints[3].Y - (float)refPoints[0].Y)/((float)regMarks[3].Y - (float)regMarks[0].Y);
+			result[1] = (float)(refPoints[3].Y - refPoints[0].Y) / (regMarks[3].Y - regMarks[0].Y);
 			return result;
 		}
 	}

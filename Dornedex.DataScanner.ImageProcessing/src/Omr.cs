@@ -67,7 +67,7 @@ namespace Dornedex.DataScanner.ImageProcessing
 			{
 				// In a vertical read the labels sit side by side, so the zone width is divided
 				// among them. Example: width 200 with 5 labels gives 40 per cell.
-				zonewidth = (double)zone.Width / (double)zone.Label.Length;
+				zonewidth = (double)zone.Width / zone.Label.Length;
 				zoneheight = zone.Height;
 				for(int i = 0; i < zone.Label.Length; i++)
 				{
@@ -78,7 +78,7 @@ namespace Dornedex.DataScanner.ImageProcessing
 			else
 			{
 				zonewidth = zone.Width;
-				zoneheight = (double)zone.Height / (double)zone.Label.Length;
+				zoneheight = (double)zone.Height / zone.Label.Length;
 				for(int i = 0; i < zone.Label.Length; i++)
 				{
 					zonex[i] = zone.X;
@@ -108,8 +108,8 @@ namespace Dornedex.DataScanner.ImageProcessing
 
 			//For scanning the completed answer, answer is considered valid
 			//only if 'markedThreshold' % of the bubble is covered
-			int threshold = Convert.ToInt32((((double)markedThreshold / (double)100) * 
-				(Math.PI * (double)bubbleSize.Width / (double)2 * (double)bubbleSize.Height / (double)2)));
+			int threshold = Convert.ToInt32(markedThreshold / 100.0 * 
+				(Math.PI * bubbleSize.Width / 2 * bubbleSize.Height / 2));
 			
 			int maxValue = 0, arrValue; 
 			for(int i = 0; i < bubbles.Length; i++) 
@@ -125,7 +125,7 @@ namespace Dornedex.DataScanner.ImageProcessing
 				if(bubbles[i] >= threshold)
 				{
 					arrValue = maxValue - bubbles[i];
-					double unmarkedPercent = ((double)arrValue / (double)maxValue) * 100;
+					double unmarkedPercent = ((double)arrValue / maxValue) * 100;
 					// Besides the darkest bubble, others count only if they are within
 					// unmarkedThreshold percent of it. Example: max 200 with threshold 20 keeps
 					// any bubble of 160 or more.
