@@ -363,7 +363,7 @@ namespace Dornedex.DataScanner.Configuration
 			try
 			{
 				XmlConfig		systemConfig = new XmlConfig();
-				string			configName;
+				string			proxyPort;
 
 				systemConfig.ConfigurationFile = ConfigurationSettings.AppSettings["UserConfigFileName"];
 				systemConfig.ConfigurationPath = string.Format("{0}\\{1}", dataPath
@@ -402,10 +402,10 @@ namespace Dornedex.DataScanner.Configuration
 
 				// A blank or whitespace-only proxy port keeps the current port, because
 				// Convert.ToInt32 on an empty string throws and would abort the whole load.
-				configName = systemConfig.GetValue("ProxyPort");
-				configName = configName.Trim();
-				if (configName.Length > 0)
-					proxyConnection.Port = Convert.ToInt32(configName);
+				proxyPort = systemConfig.GetValue("ProxyPort");
+				proxyPort = proxyPort.Trim();
+				if (proxyPort.Length > 0)
+					proxyConnection.Port = Convert.ToInt32(proxyPort);
 				useProxyServer = Convert.ToBoolean(systemConfig.GetValue("UseProxyServer"));
 				requireProxyLogin = Convert.ToBoolean(systemConfig.GetValue("RequireProxyLogin"));
 				useWindowsLogin = Convert.ToBoolean(systemConfig.GetValue("UseWindowsLogin"));

@@ -34,7 +34,7 @@ namespace Dornedex.DataScanner.Core
 		/// </summary>
 		public UploadResultThread(ListHelper documents, Exams exam, LogHelper log, int examId, bool verifyExamId)
 		{
-			this. documents = documents;
+			this.documents = documents;
 			this.exam = exam;
 			this.log = log;
 			this.examId = examId;

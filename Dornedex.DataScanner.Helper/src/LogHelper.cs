@@ -21,7 +21,7 @@ namespace Dornedex.DataScanner.Helper
         public LogHelper( string logFile )
         {
             this.logFile   = logFile;
-            this.delimiter = 0x09;
+            this.delimiter = DELIMITER_TAB;
             this.createLogFile( );
         }
 
@@ -84,9 +84,7 @@ namespace Dornedex.DataScanner.Helper
             // An existing file is kept, not truncated.
             if ( !File.Exists( this.logFile ) )
             {
-                FileStream fileStream = File.Create( this.logFile );
-                fileStream.Close( );
-                fileStream = null;
+                File.Create( this.logFile ).Close( );
             }
         }
 

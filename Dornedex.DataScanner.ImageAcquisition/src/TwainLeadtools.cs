@@ -109,17 +109,17 @@ namespace Dornedex.DataScanner.ImageAcquisition
 
         public bool IsDeviceOnline()
         {
-            bool b = false;
+            bool online = false;
 
             try
             {
                 TwainCapability twainDevOnline = twainSession.GetCapability(TwainCapabilityType.DeviceOnline, TwainGetCapabilityMode.GetCurrent);
-                b = (bool) twainDevOnline.OneValue.Value;
+                online = (bool) twainDevOnline.OneValue.Value;
             }
             catch { }
 
             // Any failure, including having no session yet, reports the device as offline.
-            return b;
+            return online;
         }
 
         public bool IsFeederLoaded()
@@ -323,7 +323,7 @@ namespace Dornedex.DataScanner.ImageAcquisition
 
         private bool isCapabilityAvailable()
         {
-            bool b = false;
+            bool available = false;
 
             try
             {
@@ -335,7 +335,7 @@ namespace Dornedex.DataScanner.ImageAcquisition
                 twainCap[TW_CAP_SUPPORTED_SIZE] = twainSession.GetCapability(TwainCapabilityType.ImageSupportedSizes, TwainGetCapabilityMode.GetCurrent);
 
                 // All five capabilities are needed for a hidden-UI scan.
-                b = twainCap[TW_CAP_XRESOLUTION_INDEX] != null &&
+                available = twainCap[TW_CAP_XRESOLUTION_INDEX] != null &&
                     twainCap[TW_CAP_YRESOLUTION_INDEX] != null &&
                     twainCap[TW_CAP_UNIT_INDEX] != null &&
                     twainCap[TW_CAP_PIXELTYPE_INDEX] != null &&
@@ -351,66 +351,66 @@ namespace Dornedex.DataScanner.ImageAcquisition
             }
             catch { }
 
-            return b;
+            return available;
         }
 
         private bool setCapability()
         {
-            TwainCapability twainCapResolution = new TwainCapability();
+            TwainCapability capability;
 
             try
             {
-                twainCapResolution = twainCap[TW_CAP_XRESOLUTION_INDEX];
+                capability = twainCap[TW_CAP_XRESOLUTION_INDEX];
                 // Scales the configured resolution to the magnitude of the scanner's current
                 // value. For example, a setting of 300 is sent as 3.0 if the current value is
                 // below 10, 30.0 if it is below 100, and 300.0 otherwise.
                 if (float.Parse(twainCap[TW_CAP_XRESOLUTION_INDEX].OneValue.Value.ToString()) < 10)
                 {
-                    twainCapResolution.OneValue.Value = imageResolution / 100F;
+                    capability.OneValue.Value = imageResolution / 100F;
                 }
                 else if (float.Parse(twainCap[TW_CAP_XRESOLUTION_INDEX].OneValue.Value.ToString()) < 100)
                 {
-                    twainCapResolution.OneValue.Value = imageResolution / 10F;
+                    capability.OneValue.Value = imageResolution / 10F;
                 }
                 else
                 {
-                    twainCapResolution.OneValue.Value = (float)imageResolution;
+                    capability.OneValue.Value = (float)imageResolution;
                 }
 
-                twainSession.SetCapability(twainCapResolution, TwainSetCapabilityMode.Set);
+                twainSession.SetCapability(capability, TwainSetCapabilityMode.Set);
 
-                twainCapResolution = twainCap[TW_CAP_YRESOLUTION_INDEX];
+                capability = twainCap[TW_CAP_YRESOLUTION_INDEX];
                 if (float.Parse(twainCap[TW_CAP_YRESOLUTION_INDEX].OneValue.Value.ToString()) < 10)
                 {
-                    twainCapResolution.OneValue.Value = imageResolution / 100F;
+                    capability.OneValue.Value = imageResolution / 100F;
                 }
                 else if (float.Parse(twainCap[TW_CAP_YRESOLUTION_INDEX].OneValue.Value.ToString()) < 100)
                 {
-                    twainCapResolution.OneValue.Value = imageResolution / 10F;
+                    capability.OneValue.Value = imageResolution / 10F;
                 }
                 else
                 {
-                    twainCapResolution.OneValue.Value = (float)imageResolution;
+                    capability.OneValue.Value = (float)imageResolution;
                 }
-                twainSession.SetCapability(twainCapResolution, TwainSetCapabilityMode.Set);
+                twainSession.SetCapability(capability, TwainSetCapabilityMode.Set);
 
-                twainCapResolution = twainCap[TW_CAP_UNIT_INDEX];
+                capability = twainCap[TW_CAP_UNIT_INDEX];
                 // Units, pixel type and paper size are set only after both resolutions have been
                 // set.
-                twainCapResolution.OneValue.Value = TwainCapabilityValue.UnitPixels; //TWUN_PIXELS
-                twainSession.SetCapability(twainCapResolution, TwainSetCapabilityMode.Set);
+                capability.OneValue.Value = TwainCapabilityValue.UnitPixels; //TWUN_PIXELS
+                twainSession.SetCapability(capability, TwainSetCapabilityMode.Set);
 
-                twainCapResolution = twainCap[TW_CAP_PIXELTYPE_INDEX];
-                twainCapResolution.OneValue.Value = TwainCapabilityValue.PixelTypeBW; //TWPT_BW
-                twainSession.SetCapability(twainCapResolution, TwainSetCapabilityMode.Set);
+                capability = twainCap[TW_CAP_PIXELTYPE_INDEX];
+                capability.OneValue.Value = TwainCapabilityValue.PixelTypeBW; //TWPT_BW
+                twainSession.SetCapability(capability, TwainSetCapabilityMode.Set);
 
                 // Paper size is changed only for Legal; for any other format the scanner keeps its
                 // current size.
                 if (config.PaperSize == PaperFormat.Legal)
                 {
-                    twainCapResolution = twainCap[TW_CAP_SUPPORTED_SIZE];
-                    twainCapResolution.OneValue.Value = TwainCapabilityValue.SupportedSizeUSLegal; //TWSS_USLEGAL
-                    twainSession.SetCapability(twainCapResolution, TwainSetCapabilityMode.Set);
+                    capability = twainCap[TW_CAP_SUPPORTED_SIZE];
+                    capability.OneValue.Value = TwainCapabilityValue.SupportedSizeUSLegal; //TWSS_USLEGAL
+                    twainSession.SetCapability(capability, TwainSetCapabilityMode.Set);
                 }
 
                 return true;

@@ -86,7 +86,7 @@ namespace Dornedex.DataScanner.WebService
 
                 // Check version level
                 if (int.Parse(result) == 4 &&
-                    appConfig.AppSettings.Settings["UIVersion"].Value.ToString() == "12")
+                    appConfig.AppSettings.Settings["UIVersion"].Value == "12")
                 {
                     // Update Configuration
                     appConfig.AppSettings.Settings.Remove("UIVersion");
@@ -177,7 +177,7 @@ namespace Dornedex.DataScanner.WebService
                     result = "1";
                 }
                 else if (int.Parse(result) == 1 &&
-                    appConfig.AppSettings.Settings["UIVersion"].Value.ToString() == "13")
+                    appConfig.AppSettings.Settings["UIVersion"].Value == "13")
                 {
                     // Update Configuration
                     appConfig.AppSettings.Settings.Remove("UIVersion");

@@ -356,7 +356,7 @@ namespace Dornedex.DataScanner.WebService
 
                 // Any positive integer means true; a non-numeric reply or a failed call gives
                 // false.
-                returnValue = Convert.ToInt32(soap.GetXmlElementValue("return")) > 0 ? true : false;
+                returnValue = Convert.ToInt32(soap.GetXmlElementValue("return")) > 0;
             }
             catch { }
 

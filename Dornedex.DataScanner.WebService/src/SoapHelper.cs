@@ -108,8 +108,6 @@ namespace Dornedex.DataScanner.WebService
 				// The stream is left open for the Xml helper methods. Reading consumes it, so only
 				// one helper call can use each reply.
 				dataStream = response.GetResponseStream();
-
-				ConstantHelper constants = new ConstantHelper();
 			}
 			catch (WebException ex) 
 			{

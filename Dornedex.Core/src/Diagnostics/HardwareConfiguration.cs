@@ -119,20 +119,20 @@ namespace Dornedex.Core.Diagnostics
 
 		private string getCpuId()
 		{
-			string tempCpuId = String.Empty;
+			string cpuId = String.Empty;
 			foreach (ManagementObject mo in procMoc)
 			{
 				try
 				{
 					if (Convert.ToUInt16(mo["ProcessorType"].ToString()) == 3)
 					{
-						tempCpuId = mo["UniqueId"].ToString().Trim();
+						cpuId = mo["UniqueId"].ToString().Trim();
 						break;
 					}
 				}
 				catch{}
 			}
-			return tempCpuId;
+			return cpuId;
 		}
 
 		private string getCpuSpeed()

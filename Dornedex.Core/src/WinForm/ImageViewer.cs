@@ -199,7 +199,7 @@ namespace Dornedex.Core.WinForm
 
 		private void load()
 		{
-			aspectRatio = (double)image.Width / (double)image.Height;
+			aspectRatio = (double)image.Width / image.Height;
 			picPanel.Image = image;
 
 			if (isMagnifyGlassEnabled) magnifier.Image = image;
@@ -212,8 +212,7 @@ namespace Dornedex.Core.WinForm
 			if (image != null)
 			{
 				// Calculate the maximum size of the picture box.
-				Size maxSize;
-				maxSize = this.Size;
+				Size maxSize = this.Size;
 				maxSize.Height -= padding * 2;
 				maxSize.Width -= padding * 2;
 
