@@ -828,17 +828,17 @@ namespace Dornedex.DataScanner.WinForm
 		{
 			// Margin arrows and Save work only while a scanned image is shown, so margins cannot
 			// be saved without a scan.
-			bool test = this.imagePanel.Image == null;
+			bool noImage = this.imagePanel.Image == null;
 
-			this.btnRightOut.Enabled = !test;
-			this.btnRightIn.Enabled = !test;
-			this.btnLeftOut.Enabled = !test;
-			this.btnLeftIn.Enabled = !test;
-			this.btnBottomOut.Enabled = !test;
-			this.btnTopIn.Enabled = !test;
-			this.btnTopOut.Enabled = !test;
-			this.btnBottomIn.Enabled = !test;
-			this.btnSave.Enabled = !test;
+			this.btnRightOut.Enabled = !noImage;
+			this.btnRightIn.Enabled = !noImage;
+			this.btnLeftOut.Enabled = !noImage;
+			this.btnLeftIn.Enabled = !noImage;
+			this.btnBottomOut.Enabled = !noImage;
+			this.btnTopIn.Enabled = !noImage;
+			this.btnTopOut.Enabled = !noImage;
+			this.btnBottomIn.Enabled = !noImage;
+			this.btnSave.Enabled = !noImage;
 		}
 	}
 }

@@ -1663,7 +1663,7 @@ namespace Dornedex.DataScanner.WinForm
 			{
 				// The chosen folder is written to config immediately, before Save. Cancelling the
 				// dialog leaves it in the in-memory config.
-				config.DownloadDirectory = folderBrowserDialog1.SelectedPath.ToString();
+				config.DownloadDirectory = folderBrowserDialog1.SelectedPath;
 				txtDownloadDirectory.Text = config.DownloadDirectory;
 			}		
 		}
@@ -1680,7 +1680,7 @@ namespace Dornedex.DataScanner.WinForm
 			folderBrowserDialog1.ShowNewFolderButton = true;
 			if (folderBrowserDialog1.ShowDialog() == DialogResult.OK)
 			{
-				config.LogFileDirectory = folderBrowserDialog1.SelectedPath.ToString();
+				config.LogFileDirectory = folderBrowserDialog1.SelectedPath;
 				txtLogFilesDirectory.Text = config.LogFileDirectory;
 			}		
 		}
@@ -1864,38 +1864,38 @@ namespace Dornedex.DataScanner.WinForm
 				// The preview maps a letter page of 8.5 by 11 inches at 300 pixels per inch (2550
 				// by 3300 page pixels) onto the panel. With a client width of 150, one page pixel
 				// is about 0.059 panel pixels.
-				float widthIndex = panelWidth/(8.5F*300);
-				float heightIndex = panelHeight/(11F*300);
+				float widthScale = panelWidth/(8.5F*300);
+				float heightScale = panelHeight/(11F*300);
 				float xAxis1,yAxis1,xAxis2,yAxis2;
 				const float PenSize = 1;
 				// left boundary
-				xAxis1= widthIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownLeftMargin.Value);
-				yAxis1= heightIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownTopMargin.Value);
-				xAxis2= widthIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownLeftMargin.Value);
+				xAxis1= widthScale*Configuration.Configuration.MarginInchToPixel(numericUpDownLeftMargin.Value);
+				yAxis1= heightScale*Configuration.Configuration.MarginInchToPixel(numericUpDownTopMargin.Value);
+				xAxis2= widthScale*Configuration.Configuration.MarginInchToPixel(numericUpDownLeftMargin.Value);
 				// PenSize is subtracted on the far edges so a zero margin still draws the line on
 				// the last visible pixel instead of just outside the panel.
-				yAxis2= panelHeight-heightIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownBottomMargin.Value)-PenSize;
+				yAxis2= panelHeight-heightScale*Configuration.Configuration.MarginInchToPixel(numericUpDownBottomMargin.Value)-PenSize;
 				g.DrawLine(pen,xAxis1,yAxis1,xAxis2,yAxis2);
 
 				// right boundary
-				xAxis1= panelWidth-widthIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownRightMargin.Value)-PenSize;
-				yAxis1= heightIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownTopMargin.Value);
-				xAxis2= panelWidth-widthIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownRightMargin.Value)-PenSize;
-				yAxis2= panelHeight-heightIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownBottomMargin.Value)-PenSize;
+				xAxis1= panelWidth-widthScale*Configuration.Configuration.MarginInchToPixel(numericUpDownRightMargin.Value)-PenSize;
+				yAxis1= heightScale*Configuration.Configuration.MarginInchToPixel(numericUpDownTopMargin.Value);
+				xAxis2= panelWidth-widthScale*Configuration.Configuration.MarginInchToPixel(numericUpDownRightMargin.Value)-PenSize;
+				yAxis2= panelHeight-heightScale*Configuration.Configuration.MarginInchToPixel(numericUpDownBottomMargin.Value)-PenSize;
 				g.DrawLine(pen,xAxis1,yAxis1,xAxis2,yAxis2);
 
 				// top boundary
-				xAxis1= widthIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownLeftMargin.Value);
-				yAxis1= heightIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownTopMargin.Value);
-				xAxis2= panelWidth-widthIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownRightMargin.Value)-PenSize;
-				yAxis2= heightIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownTopMargin.Value);
+				xAxis1= widthScale*Configuration.Configuration.MarginInchToPixel(numericUpDownLeftMargin.Value);
+				yAxis1= heightScale*Configuration.Configuration.MarginInchToPixel(numericUpDownTopMargin.Value);
+				xAxis2= panelWidth-widthScale*Configuration.Configuration.MarginInchToPixel(numericUpDownRightMargin.Value)-PenSize;
+				yAxis2= heightScale*Configuration.Configuration.MarginInchToPixel(numericUpDownTopMargin.Value);
 				g.DrawLine(pen,xAxis1,yAxis1,xAxis2,yAxis2);
 
 				// bottom boundary
-				xAxis1= widthIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownLeftMargin.Value);
-				yAxis1= panelHeight-heightIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownBottomMargin.Value)-PenSize;
-				xAxis2= panelWidth-widthIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownRightMargin.Value)-PenSize;
-				yAxis2= panelHeight-heightIndex*Configuration.Configuration.MarginInchToPixel(numericUpDownBottomMargin.Value)-PenSize;
+				xAxis1= widthScale*Configuration.Configuration.MarginInchToPixel(numericUpDownLeftMargin.Value);
+				yAxis1= panelHeight-heightScale*Configuration.Configuration.MarginInchToPixel(numericUpDownBottomMargin.Value)-PenSize;
+				xAxis2= panelWidth-widthScale*Configuration.Configuration.MarginInchToPixel(numericUpDownRightMargin.Value)-PenSize;
+				yAxis2= panelHeight-heightScale*Configuration.Configuration.MarginInchToPixel(numericUpDownBottomMargin.Value)-PenSize;
 				g.DrawLine(pen,xAxis1,yAxis1,xAxis2,yAxis2);
 			}
 		}

@@ -613,7 +613,6 @@ namespace Dornedex.DataScanner.WinForm
 				
 				if (printReader == null)
 					printReader = new StringReader(rtbExplanation.Text);
-				StringReader sr = printReader; 
 				SolidBrush br = new SolidBrush(Color.Black); 
 				
 					// Calculate the number of lines per page. 
@@ -622,7 +621,7 @@ namespace Dornedex.DataScanner.WinForm
 				
 				// Print each line of the text. 
 				
-				while (((count < linesPerPage) && ((line=sr.ReadLine()) != null))) 
+				while (((count < linesPerPage) && ((line=printReader.ReadLine()) != null))) 
 					
 				{ 
 					yPos = topMargin + (count*pf.GetHeight(e.Graphics)); 
@@ -638,7 +637,7 @@ namespace Dornedex.DataScanner.WinForm
 				
 				// If there are more lines, print another page. 
 				
-				if (sr.Peek() != -1) 
+				if (printReader.Peek() != -1) 
 					e.HasMorePages=true; 
 				else 
 				{

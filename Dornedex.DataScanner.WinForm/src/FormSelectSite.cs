@@ -215,15 +215,14 @@ namespace Dornedex.DataScanner.WinForm
 				SoapHelper sh = new SoapHelper(config, token);
 
 				System.Configuration.Configuration rootWebConfig = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None); 
-				ConstantHelper ch = new ConstantHelper ();
-				string xmlString = "";
+				string methodName;
 				// A "UIVersion" of "12" selects the older web method name; any other value uses
 				// the newer one.
-				if (rootWebConfig.AppSettings.Settings["UIVersion"].Value.ToString() == "12")
-					xmlString = "GetUserGroupSiteAff";
+				if (rootWebConfig.AppSettings.Settings["UIVersion"].Value == "12")
+					methodName = "GetUserGroupSiteAff";
 				else
-					xmlString = "GetUserGroupSiteAff123";
-				sh.CallSoapServer (serverUrl, serverUrl, "soap_server.php", xmlString);
+					methodName = "GetUserGroupSiteAff123";
+				sh.CallSoapServer (serverUrl, serverUrl, "soap_server.php", methodName);
 				DataTable dt = sh.GetXmlElementArray ("item");
 
 				for  (int x = 0; x<dt.Rows.Count; x++)
