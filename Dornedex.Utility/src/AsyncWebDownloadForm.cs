@@ -21,7 +21,7 @@ namespace Dornedex.Utility
 		private Button btnCancel;
 
 		//thread calling download logic
-		private Thread downloadTread;
+		private Thread downloadThread;
 
 		//specified destination path
 		private string filePath;
@@ -90,7 +90,7 @@ namespace Dornedex.Utility
 		{
 			get
 			{
-				return this.downloadTread.IsAlive;
+				return this.downloadThread.IsAlive;
 			}
 		}
 		#endregion Properties
@@ -221,7 +221,7 @@ namespace Dornedex.Utility
 		/// 将获得的数据写入到指定目录。在下载成功后调用此方法
 		/// </summary>
 		/// <param name="dataDownloaded">下载的数据</param>
-		private void downloadProgressCallback(byte[] dataDownloaded)
+		private void downloadCompleteCallback(byte[] dataDownloaded)
 		{
 			try
 			{
@@ -274,10 +274,10 @@ namespace Dornedex.Utility
 			// The download thread hands each callback to the form's own thread and waits for it:
 			// the controls may only be used on the thread that made them. BeginInvoke posts there
 			// even while the form is still loading, when Invoke may run the call in place.
-			download.CompleteCallback += delegate(byte[] data) { this.EndInvoke(this.BeginInvoke(new Dornedex.Utility.DownloadCompleteHandler(this.downloadProgressCallback), new object[] { data })); };
+			download.CompleteCallback += delegate(byte[] data) { this.EndInvoke(this.BeginInvoke(new Dornedex.Utility.DownloadCompleteHandler(this.downloadCompleteCallback), new object[] { data })); };
 			download.ProgressCallback += delegate(int bytesSoFar, int totalBytes) { this.EndInvoke(this.BeginInvoke(new Dornedex.Utility.DownloadProgressHandler(this.downloadProgressCallback), new object[] { bytesSoFar, totalBytes })); };
-			downloadTread = new Thread(new ThreadStart(download.Download));
-			downloadTread.Start();
+			downloadThread = new Thread(new ThreadStart(download.Download));
+			downloadThread.Start();
 		}
 
 		/// <summary>
@@ -297,7 +297,7 @@ namespace Dornedex.Utility
 		/// <param name="e">event args</param>
 		private void AsyncWebDownloadForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			e.Cancel = this.Visible && this.downloadTread != null;
+			e.Cancel = this.Visible && this.downloadThread != null;
 		}
 
   /// <summary>
@@ -305,10 +305,10 @@ namespace Dornedex.Utility
   /// </summary>
   private void cancel()
   {
-   if(this.downloadTread != null && this.downloadTread.IsAlive)
-    this.downloadTread.Abort();
+   if(this.downloadThread != null && this.downloadThread.IsAlive)
+    this.downloadThread.Abort();
 
-   this.downloadTread = null;
+   this.downloadThread = null;
 
    this.Close();
   }

@@ -42,15 +42,15 @@ namespace Dornedex.Utility
 			File.Copy(basedFile, newFilePath, true);
 
 			//初始化目标文件的XML更新类
-			FileInfo ttgFile = new FileInfo(sourceFile);
+			FileInfo targetFile = new FileInfo(sourceFile);
 			XmlConfig oldXml = new XmlConfig();
-			oldXml.ConfigurationFile = ttgFile.Name;
-			oldXml.ConfigurationPath = ttgFile.DirectoryName;
+			oldXml.ConfigurationFile = targetFile.Name;
+			oldXml.ConfigurationPath = targetFile.DirectoryName;
 
 			//初始化目标文件副本的XML更新类
 			XmlConfig newXml = new XmlConfig();
-			newXml.ConfigurationFile = string.Format("{0:S}.new", ttgFile.Name);
-			newXml.ConfigurationPath = ttgFile.DirectoryName;
+			newXml.ConfigurationFile = string.Format("{0:S}.new", targetFile.Name);
+			newXml.ConfigurationPath = targetFile.DirectoryName;
 
 			XmlTextReader reader = new XmlTextReader(basedFile);
 			reader.XmlResolver = null;

@@ -172,16 +172,16 @@ namespace Dornedex.Utility
 				Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), 
 				Application.CompanyName, 
 				Application.ProductName);
-			StructFileInfo rc = new StructFileInfo();
+			StructFileInfo release = new StructFileInfo();
 			StructFileInfo beta = new StructFileInfo();
 
-			using(SyncWebDownload Download = new SyncWebDownload())
+			using(SyncWebDownload download = new SyncWebDownload())
 			{
-				Download.DestinationPath = filename;
-				Download.SourceUrl = this.versionFileUrl;
-				Download.WebProxy = this.webProxy;
+				download.DestinationPath = filename;
+				download.SourceUrl = this.versionFileUrl;
+				download.WebProxy = this.webProxy;
 
-				if(Download.GetFile())
+				if(download.GetFile())
 				{
 					//打开XML文件并读取版本号
 					using(StreamReader fileReader = new StreamReader(filename))
@@ -199,10 +199,10 @@ namespace Dornedex.Utility
 								switch(nodeTextIndex)
 								{
 									case 1:
-										rc.fileName = xReader.Value;
+										release.fileName = xReader.Value;
 										break;
 									case 2:
-										rc.version = xReader.Value;
+										release.version = xReader.Value;
 										break;
 									case 3:
 										beta.fileName = xReader.Value;
@@ -213,18 +213,16 @@ namespace Dornedex.Utility
 								}
 							}
 						}
-
-						xReader = null;
 					}
 
 					//删除临时文件
 					File.Delete(filename);
 				}
 				else
-					throw new WebException(Download.ErrorMessage);
+					throw new WebException(download.ErrorMessage);
 			}
 
-			if(this.compareVersion(rc.version, beta.version))
+			if(this.compareVersion(release.version, beta.version))
 			{
 				this.fileInfo = beta;
 				this.newVersion = string.Format("{0} RC{1}", beta.version.Substring(0, beta.version.LastIndexOf('.')), beta.version.Substring(beta.version.LastIndexOf('.') + 1));
@@ -232,8 +230,8 @@ namespace Dornedex.Utility
 			}
 			else
 			{
-				this.fileInfo = rc;
-				this.newVersion = rc.version.Substring(0, rc.version.LastIndexOf('.'));
+				this.fileInfo = release;
+				this.newVersion = release.version.Substring(0, release.version.LastIndexOf('.'));
 			}
 		}
 
